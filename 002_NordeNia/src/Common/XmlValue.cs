@@ -1,0 +1,138 @@
+using System;
+
+namespace Common
+{
+    /// <summary>
+    /// Typed wrapper over one tag in a Configuration. Only int, bool, string and double are
+    /// supported; any other T throws from the constructor, so an unsupported field fails when it is
+    /// declared rather than when it is first read.
+    /// </summary>
+    class XmlValue<T> : XmlBaseValue
+    {
+        Configuration cnfg;
+        string m_tag;
+
+        /// <summary>
+        /// Registers the default through Init on construction; calling code never has to check
+        /// whether the tag already exists.
+        /// </summary>
+        public XmlValue(Configuration c, String Tag, T defValue)
+        {
+            cnfg  = c;
+            m_tag = Tag;
+            Type tType = typeof(T);
+            if(tType == typeof(Int32))
+            {
+                // ChangeType picks the matching Init overload; T is already int here, so this only
+                // satisfies the compiler.
+                int test = (int)Convert.ChangeType(defValue, typeof(Int32));
+                cnfg.Init(m_tag, test);
+                return;
+            }
+            if (tType == typeof(Boolean))
+            {
+                bool test = (bool)Convert.ChangeType(defValue, typeof(Boolean));
+                cnfg.Init(m_tag, test);
+                return;
+            }
+            if (tType == typeof(string))
+            {
+                string test = (string)Convert.ChangeType(defValue, typeof(string));
+                cnfg.Init(m_tag, test);
+                return;
+            }
+            if (tType == typeof(double))
+            {
+                double test = (double)Convert.ChangeType(defValue, typeof(double));
+                cnfg.Init(m_tag, test);
+                return;
+            }
+            // Reached only for an unsupported T; the message is traced before the throw.
+            String msg = "unimplemented type:" + tType;
+            Trace.Instance.Error(msg);
+            throw new Exception(msg);
+        }
+
+        public T Value
+        {
+            // Each read goes through Configuration.Get rather than a cached copy, so changes to
+            // the stored value show up on the next read.
+            get
+            {
+                Type tType = typeof(T);
+                if (tType == typeof(Int32))
+                {
+                    int result;
+                    cnfg.Get(m_tag, out result);
+                    T retVal = (T)Convert.ChangeType(result, typeof(T));
+                    return retVal;
+                }
+                if (tType == typeof(Boolean))
+                {
+                    bool result;
+                    cnfg.Get(m_tag, out result);
+                    T retVal = (T)Convert.ChangeType(result, typeof(T));
+                    return retVal;
+                }
+                if (tType == typeof(string))
+                {
+                    string result;
+                    cnfg.Get(m_tag, out result);
+                    T retVal = (T)Convert.ChangeType(result, typeof(T));
+                    return retVal;
+                }
+                if (tType == typeof(double))
+                {
+                    double result;
+                    cnfg.Get(m_tag, out result);
+                    T retVal = (T)Convert.ChangeType(result, typeof(T));
+                    return retVal;
+                }
+                String msg = "unimplemented type:" + tType;
+                Trace.Instance.Error(msg);
+                throw new Exception(msg);
+            }
+            set
+            {
+                // Each branch hands Set the overload for the exact primitive type.
+                Type tType = typeof(T);
+                if (tType == typeof(Int32))
+                {
+                    int test = (int)Convert.ChangeType(value, typeof(Int32));
+                    cnfg.Set(m_tag, test);
+                    return;
+                }
+                if (tType == typeof(Boolean))
+                {
+                    bool test = (bool)Convert.ChangeType(value, typeof(Boolean));
+                    cnfg.Set(m_tag, test);
+                    return;
+                }
+                if (tType == typeof(string))
+                {
+                    string test = (string)Convert.ChangeType(value, typeof(string));
+                    cnfg.Set(m_tag, test);
+                    return;
+                }
+                if (tType == typeof(double))
+                {
+                    double test = (double)Convert.ChangeType(value, typeof(double));
+                    cnfg.Set(m_tag, test);
+                    return;
+                }
+                String msg = "unimplemented type:" + tType;
+                Trace.Instance.Error(msg);
+                throw new Exception(msg);
+            }
+        }
+
+        /// <summary>
+        /// Reading the value forces a fetch and conversion, so bad stored text fails here rather
+        /// than at first real use; the result is discarded.
+        /// </summary>
+        internal override void VerifyStoredData()
+        {
+            T value = this.Value;
+        }
+    }
+}

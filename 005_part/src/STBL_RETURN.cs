@@ -1,0 +1,32 @@
+/// <summary>
+/// Result codes; zero is success, CUST values are wrapper-defined, FILES values are large codes.
+/// </summary>
+public enum STBL_RETURN
+{
+    CUST_MAP_FILE_NOT_FOUND = 243,
+    CUST_VERIFICATION_FAILED = 242,
+    CUST_FILE_NOT_FOUND = 241,
+    FILES_FILEGENERALERROR = 305422349,
+    FILES_UNEXPECTEDERROR = 305422346,
+    FILES_BADPARAMETER = 305422344,
+    FILES_BADADDRESSRANGE = 305422342,
+    FILES_BADFORMAT = 305422341,
+    FILES_UNABLETOOPENTEMPFILE = 305422340,
+    FILES_UNABLETOOPENFILE = 305422339,
+    /// <summary>
+    /// FILES_NOERROR is non-zero, so file results cannot be tested against SUCCESS.
+    /// </summary>
+    FILES_NOERROR = 305397760,
+    INPUT_PARAMS_MEMORY_ALLOCATION_ERROR = 34,
+    INPUT_PARAMS_ERROR = 33,
+    CMD_FAIL = 20,
+    CMD_NOT_ALLOWED = 19,
+    UNREOGNIZED_DEVICE = 18,
+    CANT_INIT_BL = 17,
+    READ_FAIL = 5,
+    SEND_FAIL = 4,
+    CANT_OPEN_COM = 3,
+    COM_ALREADY_OPENED = 2,
+    NO_CON_AVAILABLE = 1,
+    SUCCESS = 0
+}
