@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using CTI_OpenScape;
-using NordeNia.DAL;
 using NordeNia;
 using NordeNia.Models;
 using System.Diagnostics;

@@ -174,10 +174,9 @@ namespace ProtocolUtilities.Twig
             double minutes = Double.Parse(coordFields[1]);
             double seconds = Double.Parse(coordFields[2].Replace(',', '.'), CultureInfo.InvariantCulture);
 
-            // The sign goes only on the degrees while minutes and seconds are still added. For
-            // example, S45.30.0 gives -45 + 0.5 = -44.5, not -45.5.
+            // The sign goes on the whole angle. For example, S45.30.0 gives -(45 + 0.5) = -45.5.
             if (letter == 'S' || letter == 'W')
-                degree = -degree;
+                { degree = -degree; minutes = -minutes; seconds = -seconds; }
 
             // For example, N48.51.24 gives 48 + 51/60 + 24/3600 = 48.85667, formatted with five
             // decimals and a '.' separator.

@@ -1,0 +1,9 @@
+namespace NordeNia
+{
+	public enum enDBConnectionTest
+	{
+		OnGoing,
+		Success,
+		Failed
+	}
+}
