@@ -124,31 +124,31 @@ namespace HTS62_Programming_Tool
             // Any status not listed leaves the operation text empty.
             switch (status)
             {
-                case STBL_STATUS.STBL_CONTACTING:
+                case STBL_STATUS.CONTACTING_HTS:
                     statusString = MainForm.GetTranslation("ReflashContactingHTS");
                     break;
-                case STBL_STATUS.STBL_DONE:
+                case STBL_STATUS.DONE_STATUS:
                     statusString = MainForm.GetTranslation("ReflashStatusDone");
                     break;
-                case STBL_STATUS.STBL_DOWNLOADING:
+                case STBL_STATUS.DOWNLOADING:
                     statusString = MainForm.GetTranslation("ReflashDownloading");
                     break;
-                case STBL_STATUS.STBL_ERASING:
+                case STBL_STATUS.ERASING:
                     statusString = MainForm.GetTranslation("ReflashErasing");
                     break;
-                case STBL_STATUS.STBL_ERROR:
+                case STBL_STATUS.ERROR_STATUS:
                     statusString = MainForm.GetTranslation("ReflashStatusError");
                     break;
-                case STBL_STATUS.STBL_INIT:
+                case STBL_STATUS.INITIALIZING:
                     statusString = MainForm.GetTranslation("ReflashInitializing");
                     break;
-                case STBL_STATUS.STBL_LOADING_MAP:
+                case STBL_STATUS.LOADING_MAP_FILE:
                     statusString = MainForm.GetTranslation("ReflashLoadingMapFile");
                     break;                
-                case STBL_STATUS.STBL_LOADING_S19:
+                case STBL_STATUS.LOAD_IMAGE_FILE:
                     statusString = MainForm.GetTranslation("ReflashLoadingImageFile");
                     break;
-                case STBL_STATUS.STBL_VERIFYING:
+                case STBL_STATUS.VERIFYING:
                     statusString = MainForm.GetTranslation("ReflashVerifying");
                     break;
             };
@@ -164,7 +164,7 @@ namespace HTS62_Programming_Tool
             if (m_currentStep == Step.ManualReflashInfo)
             {
                 STBL_RETURN ret = this.StartCommunication();
-                if (ret != STBL_RETURN.STBL_NO_ERROR)
+                if (ret != STBL_RETURN.SUCCESS)
                 {
                     DisplayError(ret);
                 }
@@ -219,9 +219,9 @@ namespace HTS62_Programming_Tool
                 STBL_RETURN ret = m_reflash.SendFile(m_imageSelectionControl.Filename, 
                     m_imageSelectionControl.KeepUserSettings, 
                     m_imageSelectionControl.KeepFactorySettings);
-                if (ret != STBL_RETURN.STBL_NO_ERROR)
+                if (ret != STBL_RETURN.SUCCESS)
                 {
-                    UpdateStatus(STBL_STATUS.STBL_ERROR);
+                    UpdateStatus(STBL_STATUS.ERROR_STATUS);
                     m_isProgramming = false;
                     btnFinish.Enabled = true;
                     btnNext.Enabled = false;
@@ -259,7 +259,7 @@ namespace HTS62_Programming_Tool
                     // a restart instead of closing.
                     m_shell.Close();
                     Trace.Instance.Error(ex);
-                    UpdateStatus(STBL_STATUS.STBL_ERROR);
+                    UpdateStatus(STBL_STATUS.ERROR_STATUS);
                     m_isProgramming = false;
                     btnFinish.Enabled = true;
                     btnNext.Text = MainForm.GetTranslation("ReflashRestart");
@@ -272,7 +272,7 @@ namespace HTS62_Programming_Tool
                 m_reflashResultInfo.IsReflashSuccessful = true;
                 this.DisplayStep(Step.EndOfReflash);
 
-                UpdateStatus(STBL_STATUS.STBL_DONE);
+                UpdateStatus(STBL_STATUS.DONE_STATUS);
                 m_isProgramming = false;
 
                 // allow closing the window again now that programming is over
@@ -292,7 +292,7 @@ namespace HTS62_Programming_Tool
                                                     FIRM_BAUDRATE, 
                                                     FIRM_COMTIMEOUT, 
                                                     m_chipInfo);
-            if (ret != STBL_RETURN.STBL_NO_ERROR)
+            if (ret != STBL_RETURN.SUCCESS)
             {
                 return ret;
             }
@@ -305,7 +305,7 @@ namespace HTS62_Programming_Tool
                 m_imageSelectionControl.KeepFactorySettings = false;
             }
 
-            return STBL_RETURN.STBL_NO_ERROR;
+            return STBL_RETURN.SUCCESS;
         }
 
 
@@ -330,7 +330,7 @@ namespace HTS62_Programming_Tool
                 //at this time therefore wait a little bit.
                 Thread.Sleep(200);
                 STBL_RETURN ret = this.StartCommunication();
-                if (ret != STBL_RETURN.STBL_NO_ERROR)
+                if (ret != STBL_RETURN.SUCCESS)
                 {
                     DisplayError(ret);
                     return false;
@@ -393,79 +393,79 @@ namespace HTS62_Programming_Tool
                 default:
                     err = "Unexpected error.";
                     break;
-                case STBL_RETURN.STBL_COM_ERROR_NOT_ALLOWED:
+                case STBL_RETURN.CMD_NOT_ALLOWED:
                     err = "The command is not allowed.";
                     break;
-                case STBL_RETURN.STBL_COM_ERROR_COMMAND_FAILED:
+                case STBL_RETURN.CMD_FAIL:
                     err = "The command failed.";
                     break;
-                case STBL_RETURN.STBL_COM_ERROR_OPEN:
+                case STBL_RETURN.CANT_OPEN_COM:
                     err = "Error while opening the serial communication.";
                     break;
-                case STBL_RETURN.STBL_COM_ERROR_OPEN_AlREADY_OPENED:
+                case STBL_RETURN.COM_ALREADY_OPENED:
                     err = "The serial communication over the selected port is already opened.";
                     break;
-                case STBL_RETURN.STBL_COM_ERROR_OPEN_NOT_CLOSED:
+                case STBL_RETURN.NO_CON_AVAILABLE:
                     err = "No serial communication opened.";
                     break;
-                case STBL_RETURN.STBL_COM_ERROR_READ:
+                case STBL_RETURN.READ_FAIL:
                     err = "Error while reading data from the serial port.";
                     break;
-                case STBL_RETURN.STBL_COM_ERROR_WRITE:
+                case STBL_RETURN.SEND_FAIL:
                     err = "Error while sending data over the serial port.";
                     break;
-                case STBL_RETURN.STBL_NO_ERROR:
+                case STBL_RETURN.SUCCESS:
                     err = "No error.";
                     break;
-                case STBL_RETURN.STBL_NO_RESPONSE_TO_COMMAND:
+                case STBL_RETURN.CANT_INIT_BL:
                     err = "No response from the target, the system memory bootloader was not started.";
                     break;
-                case STBL_RETURN.STBL_NOT_RECOGNIZED_DEVICE:
+                case STBL_RETURN.UNREOGNIZED_DEVICE:
                     err = "The device was not recognized.";
                     break;
-                case STBL_RETURN.STBL_PARAM_NOT_ALLOCATED:
+                case STBL_RETURN.INPUT_PARAMS_MEMORY_ALLOCATION_ERROR:
                     err = "One of the input parameters is not allocated.";
                     break;
-                case STBL_RETURN.STBL_PARAM_OUT_OF_RANGE:
+                case STBL_RETURN.INPUT_PARAMS_ERROR:
                     err = "One of the input parameters is out of range.";
                     break;
 
-                case STBL_RETURN.STBL_FILE_NO_ERROR:
+                case STBL_RETURN.FILES_NOERROR:
                     err = "No Error.";
                     break;
-                case STBL_RETURN.STBL_FILE_BAD_FILE_ADDR_RANGE:
+                case STBL_RETURN.FILES_BADADDRESSRANGE:
                     err = "Bad file address range.";
                     break;
-                case STBL_RETURN.STBL_FILE_BAD_FORMAT:
+                case STBL_RETURN.FILES_BADFORMAT:
                     err = "Bad file format.";
                     break;
-                case STBL_RETURN.STBL_FILE_BAD_PARAM:
+                case STBL_RETURN.FILES_BADPARAMETER:
                     err = "Bad parameter.";
                     break;
-                case STBL_RETURN.STBL_FILE_ERROR:
+                case STBL_RETURN.FILES_FILEGENERALERROR:
                     err = "File general error.";
                     break;
-                case STBL_RETURN.STBL_FILE_NOT_FOUND:
+                case STBL_RETURN.CUST_FILE_NOT_FOUND:
                     err = "The image file was not found";
                     break;
-                case STBL_RETURN.STBL_FILE_UNEXPECTED_ERROR:
+                case STBL_RETURN.FILES_UNEXPECTEDERROR:
                     err = "Unexpected error.";
                     break;
-                case STBL_RETURN.STBL_FILE_UNABLE_TO_OPEN_FILE:
+                case STBL_RETURN.FILES_UNABLETOOPENFILE:
                     err = "Unable to open file.";
                     break;
-                case STBL_RETURN.STBL_FILE_UNABLE_TO_OPEN_TEMP_FILE:
+                case STBL_RETURN.FILES_UNABLETOOPENTEMPFILE:
                     err = "Unable to open temporary file.";
                     break;
-                case STBL_RETURN.STBL_FILE_VERIFICATION_FAILED:
+                case STBL_RETURN.CUST_VERIFICATION_FAILED:
                     err = "Verification failed.";
                     break;
-                case STBL_RETURN.STBL_FILE_MAp_NOT_FOUND:
+                case STBL_RETURN.CUST_MAP_FILE_NOT_FOUND:
                     err = "The map file was not found";
                     break;
             }
 
-            if (ret != STBL_RETURN.STBL_NO_ERROR)
+            if (ret != STBL_RETURN.SUCCESS)
             {
                 Trace.Instance.Error(err);
                 MessageBox.Show(MainForm.GetTranslation("STBL_ERROR"), MainForm.GetTranslation("DlgERROR"), MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
