@@ -15,6 +15,7 @@ using ProtocolUtilities.Twig;
 public class HostExample : ISchedulerSetup, ISMSSetup, IMobSecProxy
 {
     private int m_logLevel;
+    private readonly ManualResetEvent m_caseCreated = new ManualResetEvent(false);
 
     public string Status { get; private set; } = "Stopped";
     public bool HEDStatus { get { return false; } }
@@ -26,14 +27,17 @@ public class HostExample : ISchedulerSetup, ISMSSetup, IMobSecProxy
     public void CreateEventOnPI(Guid eventGuid, Guid subscriberGuid, int SEC, string dbFormattedCLI, string simPhoneNumber, bool forceSL)
     {
         Console.WriteLine("CreateEventOnPI {0} subscriber {1} {2} {3} {4} SL={5}", eventGuid, subscriberGuid, (E_SYSTEM_EVENT_CODE)SEC, dbFormattedCLI, simPhoneNumber, forceSL);
+        m_caseCreated.Set();
     }
     public void CreateEventOnPI(Guid eventGuid, int SEC, string columnInfo, string dbFormattedCLI, bool forceSL)
     {
         Console.WriteLine("CreateEventOnPI {0} {1} {2} {3} SL={4}", eventGuid, (E_SYSTEM_EVENT_CODE)SEC, columnInfo, dbFormattedCLI, forceSL);
+        m_caseCreated.Set();
     }
     public void CreateMultipleSubscriberEventOnPI(Guid eventGuid, int SEC, string dbFormattedCLI, string receivedCLI, bool forceSL)
     {
         Console.WriteLine("CreateMultipleSubscriberEventOnPI {0} {1} {2} {3} SL={4}", eventGuid, (E_SYSTEM_EVENT_CODE)SEC, dbFormattedCLI, receivedCLI, forceSL);
+        m_caseCreated.Set();
     }
     public void WriteHistoryDetail(Guid eventGuid, int SEC, string payload)
     {
@@ -66,8 +70,8 @@ public class HostExample : ISchedulerSetup, ISMSSetup, IMobSecProxy
                 Console.WriteLine("Call {0} connected: {1}", call, (E_SYSTEM_EVENT_CODE)sec);
                 return 0;
             }
-            Thread.Sleep(CTIConfiguration.Instance.MobSecVoiceConnectionTimeout * 1000 + 2000);
-            return 0;
+            // The timeout path looks the caller up in the database before the case is created.
+            return host.m_caseCreated.WaitOne((CTIConfiguration.Instance.MobSecVoiceConnectionTimeout + 60) * 1000) ? 0 : 1;
         }
         if (command == "parse" && args.Length > 2)
         {
