@@ -20,7 +20,7 @@ public class CTIConfigurationTests
         CTIConfiguration config = CTIConfiguration.Instance;
 
         Assert.Equal("ISA-LMS-5xx", Stored("DB.DSN").Value);
-        Assert.Equal("+49", Stored("SMS.CountryCode").Value);
+        Assert.Equal("ISA_LMS_V5_E", Stored("DB.Name").Value);
 
         int old = config.MobSecVoiceConnectionTimeout;
         config.MobSecVoiceConnectionTimeout = old + 7;
