@@ -63,6 +63,7 @@ namespace HTS62_Programming_Tool.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("Arial, 14pt, style=Bold")]
         public global::System.Drawing.Font PrintTitle {
             get {
                 return ((global::System.Drawing.Font)(this["PrintTitle"]));
@@ -74,6 +75,7 @@ namespace HTS62_Programming_Tool.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("Arial, 10pt, style=Bold")]
         public global::System.Drawing.Font PrintHeader {
             get {
                 return ((global::System.Drawing.Font)(this["PrintHeader"]));
@@ -85,6 +87,7 @@ namespace HTS62_Programming_Tool.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("Arial, 9pt")]
         public global::System.Drawing.Font PrintText {
             get {
                 return ((global::System.Drawing.Font)(this["PrintText"]));
