@@ -82,8 +82,8 @@ namespace HTS62_Programming_Tool
             {
                 FileInfo file = new FileInfo(filePath);
                 // Only the file name, without its directory, is checked. With no detected device,
-                // every file is rejected.
-                if (m_detectedHTS != null && m_detectedHTS.IsFirmwareFileAllowed(file.Name))
+                // the check is skipped, as in FormReflash.btnNext_Click.
+                if (m_detectedHTS == null || m_detectedHTS.IsFirmwareFileAllowed(file.Name))
                 {
                     // On rejection the text box keeps its previous path.
                     tbxFilename.Text = filePath;

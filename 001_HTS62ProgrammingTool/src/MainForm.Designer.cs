@@ -33,11 +33,17 @@ namespace HTS62_Programming_Tool
             this.menuOpen = new System.Windows.Forms.ToolStripMenuItem();
             this.menuSave = new System.Windows.Forms.ToolStripMenuItem();
             this.menuPrint = new System.Windows.Forms.ToolStripMenuItem();
+            this.menuManualReflash = new System.Windows.Forms.ToolStripMenuItem();
             this.menuExit = new System.Windows.Forms.ToolStripMenuItem();
             this.menuLanguage = new System.Windows.Forms.ToolStripMenuItem();
             this.panelTop = new System.Windows.Forms.FlowLayoutPanel();
             this.lblCarephone = new System.Windows.Forms.Label();
             this.cbxCarephone = new System.Windows.Forms.ComboBox();
+            this.lblCOMPort = new System.Windows.Forms.Label();
+            this.cbxCOMPort = new System.Windows.Forms.ComboBox();
+            this.btnReadUnit = new System.Windows.Forms.Button();
+            this.btnSetDateTime = new System.Windows.Forms.Button();
+            this.connectedHTSInfo = new HTS62_Programming_Tool.controls.ConnectedHTSInfo();
             this.tabControl = new System.Windows.Forms.TabControl();
             this.menuStrip.SuspendLayout();
             this.panelTop.SuspendLayout();
@@ -59,6 +65,7 @@ namespace HTS62_Programming_Tool
             this.menuOpen,
             this.menuSave,
             this.menuPrint,
+            this.menuManualReflash,
             this.menuExit});
             this.menuFile.Name = "menuFile";
             this.menuFile.Text = "File";
@@ -84,6 +91,12 @@ namespace HTS62_Programming_Tool
             this.menuPrint.Text = "Print...";
             this.menuPrint.Click += new System.EventHandler(this.menuPrint_Click);
             // 
+            // menuManualReflash
+            // 
+            this.menuManualReflash.Name = "menuManualReflash";
+            this.menuManualReflash.Text = "Manual reflash...";
+            this.menuManualReflash.Click += new System.EventHandler(this.menuManualReflash_Click);
+            // 
             // menuExit
             // 
             this.menuExit.Name = "menuExit";
@@ -100,6 +113,11 @@ namespace HTS62_Programming_Tool
             this.panelTop.AutoSize = true;
             this.panelTop.Controls.Add(this.lblCarephone);
             this.panelTop.Controls.Add(this.cbxCarephone);
+            this.panelTop.Controls.Add(this.lblCOMPort);
+            this.panelTop.Controls.Add(this.cbxCOMPort);
+            this.panelTop.Controls.Add(this.btnReadUnit);
+            this.panelTop.Controls.Add(this.btnSetDateTime);
+            this.panelTop.Controls.Add(this.connectedHTSInfo);
             this.panelTop.Dock = System.Windows.Forms.DockStyle.Top;
             this.panelTop.Name = "panelTop";
             this.panelTop.TabIndex = 1;
@@ -119,6 +137,42 @@ namespace HTS62_Programming_Tool
             this.cbxCarephone.Size = new System.Drawing.Size(260, 21);
             this.cbxCarephone.TabIndex = 0;
             this.cbxCarephone.SelectedIndexChanged += new System.EventHandler(this.cbxCarephone_SelectedIndexChanged);
+            // 
+            // lblCOMPort
+            // 
+            this.lblCOMPort.AutoSize = true;
+            this.lblCOMPort.Margin = new System.Windows.Forms.Padding(3, 8, 3, 0);
+            this.lblCOMPort.Name = "lblCOMPort";
+            this.lblCOMPort.Text = "COM port";
+            // 
+            // cbxCOMPort
+            // 
+            this.cbxCOMPort.Name = "cbxCOMPort";
+            this.cbxCOMPort.Size = new System.Drawing.Size(90, 21);
+            this.cbxCOMPort.TabIndex = 1;
+            this.cbxCOMPort.TextChanged += new System.EventHandler(this.cbxCOMPort_TextChanged);
+            // 
+            // btnReadUnit
+            // 
+            this.btnReadUnit.AutoSize = true;
+            this.btnReadUnit.Name = "btnReadUnit";
+            this.btnReadUnit.TabIndex = 2;
+            this.btnReadUnit.Text = "Read unit";
+            this.btnReadUnit.Click += new System.EventHandler(this.btnReadUnit_Click);
+            // 
+            // btnSetDateTime
+            // 
+            this.btnSetDateTime.AutoSize = true;
+            this.btnSetDateTime.Name = "btnSetDateTime";
+            this.btnSetDateTime.TabIndex = 3;
+            this.btnSetDateTime.Text = "Set date and time";
+            this.btnSetDateTime.Click += new System.EventHandler(this.btnSetDateTime_Click);
+            // 
+            // connectedHTSInfo
+            // 
+            this.connectedHTSInfo.Name = "connectedHTSInfo";
+            this.connectedHTSInfo.Visible = false;
+            this.connectedHTSInfo.UpdateLinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.connectedHTSInfo_UpdateLinkClicked);
             // 
             // tabControl
             // 
@@ -155,11 +209,17 @@ namespace HTS62_Programming_Tool
         private System.Windows.Forms.ToolStripMenuItem menuOpen;
         private System.Windows.Forms.ToolStripMenuItem menuSave;
         private System.Windows.Forms.ToolStripMenuItem menuPrint;
+        private System.Windows.Forms.ToolStripMenuItem menuManualReflash;
         private System.Windows.Forms.ToolStripMenuItem menuExit;
         private System.Windows.Forms.ToolStripMenuItem menuLanguage;
         private System.Windows.Forms.FlowLayoutPanel panelTop;
         private System.Windows.Forms.Label lblCarephone;
         private System.Windows.Forms.ComboBox cbxCarephone;
+        private System.Windows.Forms.Label lblCOMPort;
+        private System.Windows.Forms.ComboBox cbxCOMPort;
+        private System.Windows.Forms.Button btnReadUnit;
+        private System.Windows.Forms.Button btnSetDateTime;
+        private HTS62_Programming_Tool.controls.ConnectedHTSInfo connectedHTSInfo;
         private System.Windows.Forms.TabControl tabControl;
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.Globalization;
+using System.IO.Ports;
 using System.Resources;
 using System.Windows.Forms;
 using HTS62_Programming_Tool.controls;
@@ -11,7 +12,8 @@ namespace HTS62_Programming_Tool
 {
     /// <summary>
     /// Main window: the carephone model, its tabs with one field per step, the display language
-    /// and the settings file (open, save, print).
+    /// and the settings file (open, save, print); the connected unit (version, date and time,
+    /// reflash).
     /// </summary>
     public partial class MainForm : Form
     {
@@ -26,6 +28,7 @@ namespace HTS62_Programming_Tool
         private bool m_selectingCarephone;
         private List<StepPrintDetail> m_printSteps;
         private int m_printIndex;
+        private HTSCarephone m_connectedHTS;
 
         public MainForm()
         {
@@ -39,6 +42,20 @@ namespace HTS62_Programming_Tool
             menuExit.Text = GetTranslation("MenuExit");
             menuLanguage.Text = GetTranslation("MenuLanguage");
             lblCarephone.Text = GetTranslation("CarephoneModel");
+            menuManualReflash.Text = GetTranslation("MenuManualReflash");
+            lblCOMPort.Text = GetTranslation("COMPort");
+            btnReadUnit.Text = GetTranslation("ReadUnit");
+            btnSetDateTime.Text = GetTranslation("SetDateTime");
+            connectedHTSInfo.SetHeaders(GetTranslation("ConnectedUnit"), GetTranslation("UnitVersion"), GetTranslation("UnitBuild"),
+                GetTranslation("UnitSerialNumber"), GetTranslation("UpdateUnit"));
+            SerialController.Instance.RSErrorNotify += SerialController_RSErrorNotify;
+
+            // The stored port is listed too; any name can be typed. Setting the text sets the port.
+            string port = Properties.Settings.Default.COMPort;
+            cbxCOMPort.Items.AddRange(SerialPort.GetPortNames());
+            if (port != string.Empty && !cbxCOMPort.Items.Contains(port))
+                cbxCOMPort.Items.Add(port);
+            cbxCOMPort.Text = port;
 
             // Selecting the stored model builds its manager and tabs.
             cbxCarephone.Items.AddRange(HTSCarephoneManager.GetAvailableCarephones().ToArray());
@@ -275,6 +292,64 @@ namespace HTS62_Programming_Tool
             e.HasMorePages = false;
         }
 
+        private void cbxCOMPort_TextChanged(object sender, EventArgs e)
+        {
+            SerialController.Instance.COMPort = cbxCOMPort.Text;
+            Properties.Settings.Default.COMPort = cbxCOMPort.Text;
+        }
+
+        private void SerialController_RSErrorNotify(Exception error)
+        {
+            MessageBox.Show(this, error.Message, GetTranslation("DlgERROR"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+        }
+
+        /// <summary>
+        /// Shows the unit's version; its model is selected for editing when there are data files for it.
+        /// </summary>
+        private void btnReadUnit_Click(object sender, EventArgs e)
+        {
+            VerCommand ver = new VerCommand();
+            if (!SerialController.Instance.ExecuteCmd(ver) || ver.HTSProduct == null)
+            {
+                connectedHTSInfo.Visible = false;
+                MessageBox.Show(this, GetTranslation("UnitNoAnswer"), GetTranslation("DlgERROR"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
+            m_connectedHTS = new HTSCarephone(ver.HTSProduct);
+            connectedHTSInfo.UpdateData(m_connectedHTS);
+            connectedHTSInfo.Visible = true;
+            if (HTSCarephoneManager.IsCarephoneSupported(ver.HTSProduct.CMI))
+                SelectCarephone(ver.HTSProduct.CMI, false);
+            else
+                MessageBox.Show(this, string.Format(GetTranslation("UnitNotSupported"), ver.HTSProduct.CMI), GetTranslation("DlgWarning"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+        }
+
+        private void btnSetDateTime_Click(object sender, EventArgs e)
+        {
+            if (!SerialController.Instance.ExecuteCmd(new SetDateTimeCommand()))
+                MessageBox.Show(this, GetTranslation("UnitNoAnswer"), GetTranslation("DlgERROR"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+        }
+
+        private void connectedHTSInfo_UpdateLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        {
+            Reflash(true, m_connectedHTS);
+        }
+
+        private void menuManualReflash_Click(object sender, EventArgs e)
+        {
+            Reflash(false, null);
+        }
+
+        /// <summary>
+        /// The reflash form opens the port itself, so the controller's connection is closed first.
+        /// </summary>
+        private void Reflash(bool automatic, HTSCarephone carephone)
+        {
+            SerialController.Instance.Close();
+            using (FormReflash form = new FormReflash(cbxCOMPort.Text, automatic, carephone))
+                form.ShowDialog(this);
+        }
+
         private void menuExit_Click(object sender, EventArgs e)
         {
             Close();
@@ -282,6 +357,7 @@ namespace HTS62_Programming_Tool
 
         private void MainForm_FormClosed(object sender, FormClosedEventArgs e)
         {
+            SerialController.Instance.RSErrorNotify -= SerialController_RSErrorNotify;
             Properties.Settings.Default.Save();
         }
     }

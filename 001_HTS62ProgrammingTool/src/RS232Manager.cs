@@ -139,6 +139,7 @@ namespace HTS62_Programming_Tool
                 m_serialPort.ReadBufferSize = 512;
                 m_serialPort.DataReceived += new SerialDataReceivedEventHandler(m_ComPort_DataReceived);
                 m_serialPort.Open();
+                SerialEvents.Start(m_serialPort);
             }
         }
 

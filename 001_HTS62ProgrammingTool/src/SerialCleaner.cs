@@ -15,6 +15,9 @@ namespace HTS62_Programming_Tool
             {
                 port.DtrEnable = true;
                 port.RtsEnable = false;
+                // Mono's ReadExisting waits ReadTimeout for input even when none is pending (no
+                // wait on Windows); with 0 it throws at once, and the catch below ignores that.
+                port.ReadTimeout = 0;
                 port.Open();
                 port.ReadExisting();
             }

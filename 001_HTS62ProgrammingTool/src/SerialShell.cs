@@ -113,6 +113,7 @@ namespace HTS62_Programming_Tool
             this.m_serial.DtrEnable = true;
             this.m_serial.RtsEnable = false;
             this.m_serial.Open();
+            SerialEvents.Start(this.m_serial);
 
             for (int i = 0; i < promptRetries; i++)
             {
