@@ -188,8 +188,9 @@ namespace HTS62_Programming_Tool
                         MessageBoxDefaultButton.Button1);
                     return;
                 }
-                // do not proceed with an image that is not meant for the detected HTS
-                if (m_detectedHTS != null && !m_detectedHTS.IsFirmwareFileAllowed(m_imageSelectionControl.Filename))
+                // do not proceed with an image that is not meant for the detected HTS (its file
+                // name only, as ImageSelection checks it)
+                if (m_detectedHTS != null && !m_detectedHTS.IsFirmwareFileAllowed(Path.GetFileName(m_imageSelectionControl.Filename)))
                 {
                     m_imageSelectionControl.ShowUnsupportedFileMessage();
                     return;

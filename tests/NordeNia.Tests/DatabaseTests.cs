@@ -20,7 +20,7 @@ public class DatabaseTests
         DBConfigHelper.SQLConnection = CTIConfiguration.Instance.ConnectionString;
     }
 
-    private static void Execute(string sql, params object[] values)
+    internal static void Execute(string sql, params object[] values)
     {
         using (SqlConnection connection = new SqlConnection(CTIConfiguration.Instance.ConnectionString))
         {

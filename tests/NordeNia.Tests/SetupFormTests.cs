@@ -36,13 +36,33 @@ public class SetupFormTests : ISchedulerSetup, ISMSSetup
     [Fact]
     public void OkAppliesLogLevelToHostAndValuesToFileAndStartStopFollowsHost()
     {
-        // The dialog saves the database values only after its connection test succeeded.
-        CTIConfiguration.Instance.SQLServerInstance = "127.0.0.1," + Environment.GetEnvironmentVariable("SQLSTANDIN_PORT");
+        // The database values the dialog must load once a newly typed instance has been tested.
+        string instance = "127.0.0.1," + Environment.GetEnvironmentVariable("SQLSTANDIN_PORT");
+        CTIConfiguration.Instance.SQLServerInstance = instance;
+        DatabaseTests.Execute("INSERT INTO VirtualPrivateDatabase (VPDID, VPDname) VALUES (@p0, 'Setup')", Guid.NewGuid());
+        DBConfigHelper.SQLConnection = CTIConfiguration.Instance.ConnectionString;
+        DBConfigHelper.WriteMetaInfoValue("BRActiveSubscribers", true.ToString());
+        // The stored instance reaches no server.
+        CTIConfiguration.Instance.SQLServerInstance = "127.0.0.1,1";
         using (SetupForm form = new SetupForm(this, this))
         {
+            int successes = 0;
+            Find<DatabaseConfig>(form, "dbConfig").OnDBConnectionTestSuccess += () => successes++;
             form.Show();
             Button check = Find<Button>(form, "btnCheckDBAccess");
-            WaitFor(() => Find<TextBox>(form, "tbxDBConnectionStatus").Text == "DB connection success" && check.Enabled);
+            TextBox status = Find<TextBox>(form, "tbxDBConnectionStatus");
+            WaitFor(() => status.Text.StartsWith("SQL Client connection failed") && check.Enabled);
+
+            Find<ComboBox>(form, "cbxSQLInstance").Text = instance;
+            ComboBox organizations = Find<ComboBox>(form, "cbxMainOrganization");
+            for (int test = 1; test <= 2; test++)
+            {
+                check.PerformClick();
+                WaitFor(() => successes == test && check.Enabled);
+                Assert.Equal("DB connection success", status.Text);
+                Assert.Equal(CheckState.Checked, Find<CheckBox>(form, "cbxBRActiveSubscribers").CheckState);
+                Assert.Equal(DBConfigHelper.GetAvailableOrganizations().Count, organizations.Items.Count);
+            }
 
             Button startStop = Find<Button>(form, "buttonStartStop");
             Find<TabControl>(form, "tabSetup").SelectedTab = (TabPage)startStop.Parent;
@@ -64,5 +84,6 @@ public class SetupFormTests : ISchedulerSetup, ISMSSetup
         Assert.Equal("sip.example.test", file.Descendants("SCAIP.SCAIPServerSIPDomain").Single().Value);
         Assert.Equal("+47", file.Descendants("SMS.CountryCode").Single().Value);
         Assert.Equal("2", file.Descendants("Scheduler.LogLevel").Single().Value);
+        Assert.Equal(instance, file.Descendants("DB.SQLServerInstance").Single().Value);
     }
 }

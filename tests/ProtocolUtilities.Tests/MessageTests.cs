@@ -79,6 +79,12 @@ public class MessageTests
         Assert.Equal("13.35198", sms.GetGPSData().Longitude);
         Assert.Equal(Utc(2014, 8, 27, 12, 49), sms.GetGPSData().Time);
 
+        EvbeNorSMSDE android = new EvbeNorSMSDE(
+            "SOS - Mit Tracking\nLetzte Position:\n\nhttps://maps.google.com/maps?q=loc:52.646668,13.3531&z=17&hl=de&t=m\n\n\n20140827124900\nC\n",
+            DateTime.Now);
+        Assert.Equal("52.646668", android.GetGPSData().Latitude);
+        Assert.Equal("13.3531", android.GetGPSData().Longitude);
+
         EvbeNorSMSDE end = new EvbeNorSMSDE("SOS - Ende\n", DateTime.Now);
         Assert.Equal(E_SMS_BEHAVIOR_TYPE.REATTACH_TO_EXISTING_EVENT, end.GetBehaviorType());
     }

@@ -104,6 +104,11 @@ namespace NordeNia
             return instances;
         }
 
+        /// <summary>
+        /// The connection of the last successful test, in CTIConfiguration.ConnectionString's form.
+        /// </summary>
+        public string TestedConnectionString { get; private set; }
+
         public bool DBConnectionOk
         {
             get { return m_DBConSqlOk && m_DBConAdoOk; }
@@ -193,6 +198,7 @@ namespace NordeNia
                 // so the instance entry and the DSN must resolve to the same server.
                 if (ins1 != ins2)
                     throw new Exception("SQL Instance and DSN are not linked to the same database instance!");
+                TestedConnectionString = "Persist Security Info=False;User ID=" + args[2] + ";Password=" + args[3] + ";Initial Catalog=" + args[1] + ";Server=" + args[0];
 
                 this.Invoke(new UpdateDBConnectionStatusDelegate(UpdateDBConnectionStatus), "DB connection success", enDBConnectionTest.Success);
                 if (OnDBConnectionTestSuccess != null)

@@ -70,8 +70,8 @@ namespace NordeNia
 				cbxTCSAssignedCarephones.Enabled = true;
 				cbxTCSCarephonesAtSubscriber.Enabled = true;
 
-				DBConfigHelper.SQLConnection = "Persist Security Info=False;User ID=" + CTIConfiguration.Instance.DBUser +
-											 ";Password=" + CTIConfiguration.Instance.DBPwd + ";Initial Catalog=" + CTIConfiguration.Instance.DBName + ";Server=" + CTIConfiguration.Instance.SQLServerInstance;
+				// The values of the test that just passed, not yet those of CTIConfiguration.
+				DBConfigHelper.SQLConnection = dbConfig.TestedConnectionString;
 
 				cbxBRActiveSubscribers.CheckState = DBConfigHelper.GetBoolValue(C_BR_ACTIVE_SUBSCRIBERS) ?
 															CheckState.Checked : CheckState.Unchecked;
@@ -82,6 +82,7 @@ namespace NordeNia
 
 				//General settings
 				var availableOrganizations = DBConfigHelper.GetAvailableOrganizations();
+				cbxMainOrganization.Items.Clear();
 				cbxMainOrganization.Items.AddRange(availableOrganizations.ToArray());
 
 				Guid actualMainOrganization = DBConfigHelper.GetGuidValue(C_MAIN_ORGANIZATION);
@@ -271,7 +272,7 @@ namespace NordeNia
 					Process p = new Process();
 					p.EnableRaisingEvents = false;
 					p.StartInfo.FileName = viewfileName;
-					p.StartInfo.Arguments = logfileName;
+					p.StartInfo.Arguments = "\"" + logfileName + "\"";
 					p.Start();
 				}
 				else
@@ -279,7 +280,7 @@ namespace NordeNia
 					Process p = new Process();
 					p.EnableRaisingEvents = false;
 					p.StartInfo.FileName = "Notepad";
-					p.StartInfo.Arguments = logfileName;
+					p.StartInfo.Arguments = "\"" + logfileName + "\"";
 					p.Start();
 				}
 
@@ -296,8 +297,8 @@ namespace NordeNia
 
 		void dbConfig_OnDBConnectionTestSuccess()
 		{
-			// A successful connection test reloads the database-backed settings with the new
-			// connection.
+			// A successful connection test reloads the database-backed settings with the values
+			// it tested.
 			LoadSettingsFromDB();
 		}
 

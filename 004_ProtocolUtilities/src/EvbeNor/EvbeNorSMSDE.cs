@@ -329,9 +329,9 @@ namespace ProtocolUtilities.EvbeNor
                 // Android: "https://maps.google.com/maps?q=loc:52.646668,13.3531&z=17&hl=de&t=m"
                 else if (gMapsURL.Contains("maps.google.com"))
                 {
-                    // Cuts after the first "@" up to the next "&", so the text between them must
-                    // be "lat,lng"; a link without "@" starts from index 0.
-                    string strLatLong = gMapsURL.Substring(gMapsURL.IndexOf("@") + 1);
+                    // Cuts after the first "loc:" up to the next "&", so the text between them
+                    // must be "lat,lng"; a link without "loc:" starts from index 3.
+                    string strLatLong = gMapsURL.Substring(gMapsURL.IndexOf("loc:") + 4);
                     strLatLong = strLatLong.Substring(0, strLatLong.IndexOf("&"));
                     string[] values = strLatLong.Split(',');
                     gpsData.Latitude = values[0].Trim();

@@ -3,7 +3,8 @@ namespace ProtocolUtilities.RB2000
     /// <summary>
     /// Step value types. Each value is the type number that RB2000Data.Format writes, paired with
     /// the RB2000Parser case that reads that text back, so a value parsed and formatted again is
-    /// unchanged. Types with no member here are read as they are.
+    /// unchanged, except type 13: RB2000Data writes it as prohibited caller IDs, with '#' as 'E',
+    /// and its parser case keeps the 'E'. Types with no member here are read as they are.
     /// </summary>
     public enum eParseType
     {
@@ -17,7 +18,7 @@ namespace ProtocolUtilities.RB2000
         PT_SERIE_NUMBER = 8,        // up to 12 digits, read cut to 12
         PT_FORMAT_08 = 11,          // two digits, read as a number
         PT_IP_ADDRESS = 12,         // value 7 written as "7A" + sub step 1, read back into both
-        PT_GPS_COORDINATES = 13,    // read as it is
+        PT_GPS_COORDINATES = 13,    // read as it is, so a written 'E' stays 'E'
         PT_ANALOG_EX = 14,          // 5 digits, empty written as "A" and read as empty
         PT_DATE_TIME = 15,          // 6 digits, read as it is
         PT_DIFF_ENCODED = 16,       // 12 digits, read as it is

@@ -163,7 +163,7 @@ namespace ProtocolUtilities.Twig
         /// <param name="rawCoord"></param>
         private string GetCoordinate(string rawCoord)
         {
-            // Only 'S' and 'W' negate the degrees, and any other first letter is taken as
+            // Only 'S' and 'W' negate the angle, and any other first letter is taken as
             // positive. An empty string throws, and the exception is caught by the caller.
             char letter = rawCoord[0];
             string numbers = rawCoord.Substring(1);
@@ -176,7 +176,11 @@ namespace ProtocolUtilities.Twig
 
             // The sign goes on the whole angle. For example, S45.30.0 gives -(45 + 0.5) = -45.5.
             if (letter == 'S' || letter == 'W')
-                { degree = -degree; minutes = -minutes; seconds = -seconds; }
+            {
+                degree = -degree;
+                minutes = -minutes;
+                seconds = -seconds;
+            }
 
             // For example, N48.51.24 gives 48 + 51/60 + 24/3600 = 48.85667, formatted with five
             // decimals and a '.' separator.
