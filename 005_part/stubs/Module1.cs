@@ -27,7 +27,6 @@ internal static unsafe class Module1
     private const uint FLASH_SIZE_REGISTER = 0x1FFFF7E0;
 
     private static int s_port;
-    private static uint s_timeout;
     private static FileStream s_flash;
     private static long s_flashSize;
     private static bool s_readProtected;
@@ -57,8 +56,7 @@ internal static unsafe class Module1
 
     public static byte SetTimeOut(uint vms)
     {
-        // Kept only: the flash file answers at once, there is no line to wait on.
-        s_timeout = vms;
+        // The flash file answers at once, there is no line to wait on.
         return (byte)STBL_RETURN.SUCCESS;
     }
 

@@ -14,14 +14,13 @@ using ProtocolUtilities.Twig;
 /// </summary>
 public class HostExample : ISchedulerSetup, ISMSSetup, IMobSecProxy
 {
-    private int m_logLevel;
     private readonly ManualResetEvent m_caseCreated = new ManualResetEvent(false);
 
     public string Status { get; private set; } = "Stopped";
     public bool HEDStatus { get { return false; } }
     public void Start() { Status = "Running"; Console.WriteLine("Scheduler started"); }
     public void Stop() { Status = "Stopped"; Console.WriteLine("Scheduler stopped"); }
-    public void SetLogLevel(int level) { m_logLevel = level; Console.WriteLine("Scheduler log level " + level); }
+    public void SetLogLevel(int level) { Console.WriteLine("Scheduler log level " + level); }
 
     public bool IsOnline() { return true; }
     public void CreateEventOnPI(Guid eventGuid, Guid subscriberGuid, int SEC, string dbFormattedCLI, string simPhoneNumber, bool forceSL)

@@ -1,16 +1,15 @@
 // Stand-in for SQL Server: a TDS server on 127.0.0.1 that keeps its data in a new SQLite file.
-// Usage: SqlServerStandIn <port> <sqlite-file> <schema.sql> [--verbose]
+// Usage: SqlServerStandIn <port> <sqlite-file> <schema.sql>
 using System.Net;
 using System.Net.Sockets;
 using SqlServerStandIn;
 
 if (args.Length < 3)
 {
-    Console.Error.WriteLine("usage: SqlServerStandIn <port> <sqlite-file> <schema.sql> [--verbose]");
+    Console.Error.WriteLine("usage: SqlServerStandIn <port> <sqlite-file> <schema.sql>");
     return 2;
 }
 int port = int.Parse(args[0]);
-SqlEngine.Verbose = args.Contains("--verbose");
 // the port first, so that a second start on a taken port leaves the first one's file alone
 var listener = new TcpListener(IPAddress.Loopback, port);
 listener.Start();
