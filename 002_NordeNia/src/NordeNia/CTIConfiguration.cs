@@ -116,8 +116,16 @@ namespace NordeNia
         {
             get
             {
-                return "Persist Security Info=False;User ID=" + DBUser + ";Password=" + DBPwd + ";Initial Catalog=" + DBName + ";Server=" + SQLServerInstance;
+                return BuildConnectionString(DBUser, DBPwd, DBName, SQLServerInstance);
             }
+        }
+
+        /// <summary>
+        /// ConnectionString's form, also for values not stored yet (the setup dialog's tested ones).
+        /// </summary>
+        public static string BuildConnectionString(string user, string pwd, string dbName, string sqlServerInstance)
+        {
+            return "Persist Security Info=False;User ID=" + user + ";Password=" + pwd + ";Initial Catalog=" + dbName + ";Server=" + sqlServerInstance;
         }
 
         public bool SchedulerActivateAtStartup

@@ -105,7 +105,7 @@ namespace NordeNia
         }
 
         /// <summary>
-        /// The connection of the last successful test, in CTIConfiguration.ConnectionString's form.
+        /// The connection of the last successful test, built as CTIConfiguration.ConnectionString.
         /// </summary>
         public string TestedConnectionString { get; private set; }
 
@@ -198,7 +198,7 @@ namespace NordeNia
                 // so the instance entry and the DSN must resolve to the same server.
                 if (ins1 != ins2)
                     throw new Exception("SQL Instance and DSN are not linked to the same database instance!");
-                TestedConnectionString = "Persist Security Info=False;User ID=" + args[2] + ";Password=" + args[3] + ";Initial Catalog=" + args[1] + ";Server=" + args[0];
+                TestedConnectionString = CTIConfiguration.BuildConnectionString(args[2], args[3], args[1], args[0]);
 
                 this.Invoke(new UpdateDBConnectionStatusDelegate(UpdateDBConnectionStatus), "DB connection success", enDBConnectionTest.Success);
                 if (OnDBConnectionTestSuccess != null)
