@@ -10,9 +10,6 @@ namespace SqlServerStandIn;
 
 sealed class TdsSession
 {
-    // SQL_Latin1_General_CP1_CI_AS
-    static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
-
     readonly TcpClient m_client;
     readonly NetworkStream m_stream;
     readonly SqlEngine m_engine;
@@ -137,7 +134,7 @@ sealed class TdsSession
 
         var w = new TokenWriter();
         w.EnvChange(1, database, "master");
-        w.EnvChangeCollation(Collation);
+        w.EnvChangeCollation();
         w.EnvChange(2, "us_english", "");
         w.LoginAck(TdsVersion);
         int size = requested >= 512 && requested <= 32767 ? requested : 4096;
@@ -275,6 +272,7 @@ sealed class TdsReader
 sealed class TokenWriter
 {
     readonly MemoryStream m = new();
+    // SQL_Latin1_General_CP1_CI_AS
     static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
 
     public byte[] ToArray() => m.ToArray();
@@ -300,9 +298,9 @@ sealed class TokenWriter
         return this;
     }
 
-    public TokenWriter EnvChangeCollation(byte[] collation)
+    public TokenWriter EnvChangeCollation()
     {
-        WithLength(0xE3, w => { w.U8(7); w.U8(collation.Length); w.m.Write(collation); w.U8(0); });
+        WithLength(0xE3, w => { w.U8(7); w.U8(Collation.Length); w.m.Write(Collation); w.U8(0); });
         return this;
     }
 
