@@ -77,6 +77,8 @@ public class RB2000FrameTests
         Assert.Equal("0612", parser.GetValues()[new StepSubStepPair(12, 1)]);
         Assert.Equal("Hi there!", parser.GetValues()[new StepSubStepPair(124, 0)]);
         Assert.Equal("1921680001", parser.GetValues()[new StepSubStepPair(81, 1)]);
+        parser.ParseTAFPP(new List<string> { "E207CE" });  // a factory line that starts with E
+        Assert.Equal("7", parser.GetValues()[new StepSubStepPair(20, 0)]);
 
         Assert.Equal("68 05 05 68 08 04 21 43 65 D5 16", formater.CreatePinCodeDatagram("123456"));
     }
@@ -118,8 +120,13 @@ public class RB2000FrameTests
             f.DefineType(15, 0, 3); f.Add(15, 0, "");   // emptied step 15 ...
             f.DefineType(15, 1, 3); f.Add(15, 1, "9");  // ... loses its sub steps
             f.DefineType(91, 0, 6); f.Add(91, 0, "");
+            f.DefineType(30, 0, 5); f.Add(30, 0, "");   // alarm lines reset
         }
-        Assert.Equal("<value addr=\"0x1500\"></value>", keep.ToRB2000()[0]);
-        Assert.Equal("<value addr=\"0x1500\"></value><value addr=\"0x9100\">A</value>", delete.ToRB2000()[0]);
+        Assert.Equal("<value addr=\"0x1500\"></value><value addr=\"0x3000\">A</value>", keep.ToRB2000()[0]);
+        Assert.Equal("<value addr=\"0x1500\"></value><value addr=\"0x3000\">A</value><value addr=\"0x9100\">A</value>", delete.ToRB2000()[0]);
+        Assert.Equal("1234567890", RB2000Data.Format("9999999999", 5));
+
+        keep.DefineType(60, 0, 6); keep.Add(60, 0, "12x");  // a value that doesn't fit its type
+        Assert.Contains("Step 60", Assert.Throws<System.FormatException>(() => keep.ToRB2000()).Message);
     }
 }

@@ -177,7 +177,7 @@ namespace ProtocolUtilities.EvbeNor
 
                     lastPositionTimeStamp = this.m_smsLines[6];
 
-                    this.m_gpsData = GetGPSDataFromEvbeNorSMS(lastPositionLine, lastPositionTimeStamp);
+                    this.m_gpsData = GetGPSDataFromEvbeNorSMS(lastPositionLine, lastPositionTimeStamp, this.m_smsDateTime);
                 }
                 else
                 {
@@ -263,9 +263,9 @@ namespace ProtocolUtilities.EvbeNor
         /// <param name="gMapsURL"></param>
         /// <param name="smsGspDateTime"></param>
         /// <returns></returns>
-        private static GPSData GetGPSDataFromEvbeNorSMS(string gMapsURL, string smsGspDateTime)
+        private static GPSData GetGPSDataFromEvbeNorSMS(string gMapsURL, string smsGspDateTime, DateTime smsDateTime)
         {
-            DateTime gspDateTime = new DateTime();
+            DateTime gspDateTime = smsDateTime;
             try
             {
                 // Expects 14 digits, e.g. "20140827124900"; the value is taken as UTC and turned
@@ -276,11 +276,9 @@ namespace ProtocolUtilities.EvbeNor
             }
             catch (Exception)
             {
-                // no exception here, keep last time if new one can't be parsed due to errors
+                // no exception here, keep the SMS time if the new one can't be parsed due to errors
             }
 
-            // If parsing failed, the time passed on is the default DateTime, not the time the SMS
-            // was received.
             return GetGPSDataFromEvbeNorSMS(gMapsURL, gspDateTime);
         }
 

@@ -105,8 +105,9 @@ namespace ProtocolUtilities.RB2000
 
                 case 5: // Alarms to use
                     {
-                        // Throws if the value is not an integer, including when it is empty.
-                        int tmpAlarm = int.Parse(toSend);
+                        // Empty (a reset) gives 0, and a 10-digit value fits a long.
+                        long tmpAlarm = 0;
+                        long.TryParse(toSend, out tmpAlarm);
                         // yes 0
                         if (tmpAlarm == 0)
                         {

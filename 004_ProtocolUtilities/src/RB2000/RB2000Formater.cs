@@ -563,9 +563,10 @@ namespace ProtocolUtilities.RB2000
 
                     Tools.AddXmlValue(step, subStep, finalValue, sb);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-
+                    // A value that can't be formatted stops the request instead of leaving its step out.
+                    throw new FormatException(String.Format("Step {0}, sub step {1}: {2}", step, subStep, ex.Message), ex);
                 }
             }
             return sb.ToString();

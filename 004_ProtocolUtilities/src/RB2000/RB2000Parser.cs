@@ -507,7 +507,7 @@ namespace ProtocolUtilities.RB2000
 
             // get RB2000 array fields
 
-            if (compressedByteArray.Count >= 7)
+            if (compressedByteArray.Count > 7)
             {
                 // checksum
                 // point 3.2
@@ -637,11 +637,10 @@ namespace ProtocolUtilities.RB2000
                 cID += byteArray[index + i].ToString();
             }
 
-            // Add throws if these keys are already present, for example when a second device
-            // record is parsed without Clear.
-            m_Values.Add(new StepSubStepPair(0xEE, 1), fwVersion);
-            m_Values.Add(new StepSubStepPair(0xEE, 2), hwVersion);
-            m_Values.Add(new StepSubStepPair(0xEE, 4), cID);
+            // A second device record parsed without Clear overwrites these values.
+            m_Values[new StepSubStepPair(0xEE, 1)] = fwVersion;
+            m_Values[new StepSubStepPair(0xEE, 2)] = hwVersion;
+            m_Values[new StepSubStepPair(0xEE, 4)] = cID;
         }
 
         private void ParseDeviceDataEx(List<byte> byteArray)
@@ -669,11 +668,11 @@ namespace ProtocolUtilities.RB2000
             String userVersion = byteArray[index + 13].ToString() + byteArray[index + 12].ToString() + "." +
                                       byteArray[index + 15].ToString() + byteArray[index + 14].ToString();
 
-            m_Values.Add(new StepSubStepPair(0xEE, 1), fwVersion);
-            m_Values.Add(new StepSubStepPair(0xEE, 2), hwVersion);
-            m_Values.Add(new StepSubStepPair(0xEE, 4), cID);
-            m_Values.Add(new StepSubStepPair(0xEE, 5), mountVersion);
-            m_Values.Add(new StepSubStepPair(0xEE, 6), userVersion);
+            m_Values[new StepSubStepPair(0xEE, 1)] = fwVersion;
+            m_Values[new StepSubStepPair(0xEE, 2)] = hwVersion;
+            m_Values[new StepSubStepPair(0xEE, 4)] = cID;
+            m_Values[new StepSubStepPair(0xEE, 5)] = mountVersion;
+            m_Values[new StepSubStepPair(0xEE, 6)] = userVersion;
         }
 
         /// <summary>
@@ -866,7 +865,7 @@ namespace ProtocolUtilities.RB2000
                     // Ex: E40353736770010301E40469771061347820E201E203,V26_2_1_R0 (Created on July 29th 2014 - 10:16:58)
                     // Ex: E00353736470010101E00467000403220623E20212,V26_2_1_R0 (Created on July 29th 2014 - 10:16:57)
                     // Ex: A02353736475010101A02430000643370623
-                    string[] cAr = frame.Split('E');
+                    string[] cAr = frame.Split(new char[] { 'E' }, StringSplitOptions.RemoveEmptyEntries);
 
                     foreach (string str in cAr)
                     {

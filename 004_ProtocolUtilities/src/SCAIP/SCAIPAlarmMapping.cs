@@ -193,9 +193,9 @@ namespace ProtocolUtilities.SCAIP
                             }
                             break;
                         case SCAIP_STATUS_CODE.RadioTestTransmissionMissing:
-                            // Every numbered transmitter here maps to the TX1 radio-test event
-                            // code, and only GENERAL_TX or an unlisted value gets the generic
-                            // radio-test code. None of these carry the follow-up link.
+                            // Each numbered transmitter maps to its own radio-test event code,
+                            // and GENERAL_TX or an unlisted value gets the generic radio-test
+                            // code. None of these carry the follow-up link.
                             var txOfaDeviceTransmissionMissing = GetMappedTxFromDeviceComponent(messageRequest.DeviceComponent);
                             switch (txOfaDeviceTransmissionMissing)
                             {
@@ -204,19 +204,19 @@ namespace ProtocolUtilities.SCAIP
                                     result.IsWithSL = false;
                                     break;
                                 case SCAIP_TX_ENUM.TX2:
-                                    result.SystemEventCode = E_SYSTEM_EVENT_CODE.TX1_RADIOTEST_TRANSMISSION_MISSING;
+                                    result.SystemEventCode = E_SYSTEM_EVENT_CODE.TX2_RADIOTEST_TRANSMISSION_MISSING;
                                     result.IsWithSL = false;
                                     break;
                                 case SCAIP_TX_ENUM.TX3:
-                                    result.SystemEventCode = E_SYSTEM_EVENT_CODE.TX1_RADIOTEST_TRANSMISSION_MISSING;
+                                    result.SystemEventCode = E_SYSTEM_EVENT_CODE.TX3_RADIOTEST_TRANSMISSION_MISSING;
                                     result.IsWithSL = false;
                                     break;
                                 case SCAIP_TX_ENUM.TX4:
-                                    result.SystemEventCode = E_SYSTEM_EVENT_CODE.TX1_RADIOTEST_TRANSMISSION_MISSING;
+                                    result.SystemEventCode = E_SYSTEM_EVENT_CODE.TX4_RADIOTEST_TRANSMISSION_MISSING;
                                     result.IsWithSL = false;
                                     break;
                                 case SCAIP_TX_ENUM.TX5:
-                                    result.SystemEventCode = E_SYSTEM_EVENT_CODE.TX1_RADIOTEST_TRANSMISSION_MISSING;
+                                    result.SystemEventCode = E_SYSTEM_EVENT_CODE.TX5_RADIOTEST_TRANSMISSION_MISSING;
                                     result.IsWithSL = false;
                                     break;
                                 case SCAIP_TX_ENUM.GENERAL_TX:

@@ -73,8 +73,7 @@ namespace ProtocolUtilities.Telralix680
         }
 
         /// <summary>
-        /// Assumes the character at startIndex is '&lt;'. The name is everything between it and the
-        /// next '&gt;'.
+        /// The name is everything between the next '&lt;' and the following '&gt;'.
         /// </summary>
         private string ReadNextTag(string message, ref int startIndex)
         {
@@ -82,7 +81,8 @@ namespace ProtocolUtilities.Telralix680
             // An index of 0 is treated like not found, since a name needs at least one character
             // before '>'.
             if (nextTag <= 0) return string.Empty;
-            string currentTag = message.Substring(startIndex + 1, nextTag - startIndex - 1);
+            // Whitespace or line breaks between sibling tags are skipped.
+            string currentTag = message.Substring(startIndex, nextTag - startIndex).Trim().TrimStart('<');
             startIndex = nextTag + 1;
             return currentTag;
         }
@@ -112,15 +112,16 @@ namespace ProtocolUtilities.Telralix680
             try
             {
                 // A tag starting with '&' is a new alarm. The content is one digit Q, a 3-digit
-                // event code, then a 2-character device type, so it needs at least 6 characters,
-                // e.g. "1130AB" gives Q=1, code 130, type "AB".
+                // event code, then a 2-character device type, e.g. "1130AB" gives Q=1, code 130,
+                // type "AB". The alarm is listed first, so content that is too short or not
+                // numeric leaves an unknown alarm that still takes the GPS tags after it.
                 if (tag[0] == '&')
                 {
                     TelralixAlarm alarm = new TelralixAlarm();
+                    m_telralixIPMessage.Alarms.Add(alarm);
                     alarm.Q = int.Parse(tagContent[0].ToString());
                     alarm.EventCode = int.Parse((tagContent.Substring(1, 3)));
                     alarm.TypeOfDevice = tagContent.Substring(4, 2);
-                    m_telralixIPMessage.Alarms.Add(alarm);
                     return;
                 }
                 switch (tag.ToLower())
@@ -155,11 +156,9 @@ namespace ProtocolUtilities.Telralix680
                     case "sw": m_telralixIPMessage.SWVersion = tagContent; break;
                     case "imei": m_telralixIPMessage.IMEI = tagContent; break;
                     case "spe": float speed=0;
-                                                // Sets the invariant culture for the whole calling
-                                                // thread, not just this parse, so '.' is read as the
-                                                // decimal point.
-                                                Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
-                                                 float.TryParse(tagContent, out speed);
+                                                // The invariant culture reads '.' as the decimal
+                                                // point, whatever the calling thread's culture.
+                                                 float.TryParse(tagContent, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out speed);
                                                  if (m_telralixIPMessage.Alarms.Count > 0)
                                                  {
                                                      // The speed is cut to an int with no rounding; 12.9

@@ -59,9 +59,9 @@ namespace ProtocolUtilities.Twig
                 m_eventCode = ExtractEventCode(protocolFields);
                 m_smsBehaviorType = E_SMS_BEHAVIOR_TYPE.STANDALONE_EVENT;
                 m_smsResponse = "?EMG";
-                // Battery text loses its percent sign and leading zeros: "085%" gives "85", but
-                // "000%" gives an empty string.
-                this.m_batteryLevel = protocolFields[3].Trim('%').TrimStart('0');
+                // Battery text loses its percent sign and leading zeros: "085%" gives "85", and
+                // "000%" gives "0".
+                this.m_batteryLevel = protocolFields[3].Trim('%').TrimStart('0').PadLeft(1, '0');
                 ExtractGPSDataFromSMS(protocolFields);
                 return;
             }
@@ -72,7 +72,7 @@ namespace ProtocolUtilities.Twig
                 m_isWithSpeakListen = true;
                 m_eventCode = E_SYSTEM_EVENT_CODE.CODE_1005_FRONTEND_VIOLENT_MONITORING;
                 m_smsBehaviorType = E_SMS_BEHAVIOR_TYPE.STANDALONE_EVENT;
-                this.m_batteryLevel = protocolFields[3].Trim('%').TrimStart('0');
+                this.m_batteryLevel = protocolFields[3].Trim('%').TrimStart('0').PadLeft(1, '0');
                 ExtractGPSDataFromSMS(protocolFields);
                 return;
             }
@@ -83,7 +83,7 @@ namespace ProtocolUtilities.Twig
                 m_isWithSpeakListen = false;
                 m_eventCode = E_SYSTEM_EVENT_CODE.CODE_1269_TP_POSITION_REQUESTED;
                 m_smsBehaviorType = E_SMS_BEHAVIOR_TYPE.GPS_COORDINATES_ONLY;
-                this.m_batteryLevel = protocolFields[3].Trim('%').TrimStart('0');
+                this.m_batteryLevel = protocolFields[3].Trim('%').TrimStart('0').PadLeft(1, '0');
                 ExtractGPSDataFromSMS(protocolFields);
                 return;
             }
@@ -118,7 +118,7 @@ namespace ProtocolUtilities.Twig
             {
                 m_isWithSpeakListen = false;
                 m_smsBehaviorType = E_SMS_BEHAVIOR_TYPE.STANDALONE_EVENT;
-                this.m_batteryLevel = protocolFields[3].Trim('%').TrimStart('0');
+                this.m_batteryLevel = protocolFields[3].Trim('%').TrimStart('0').PadLeft(1, '0');
                 ExtractGPSDataFromSMS(protocolFields);
                 // Fewer than 13 fields throws here after GPS data has already been extracted.
                 string smsDefinedInfo = protocolFields[12];

@@ -59,9 +59,8 @@ namespace ProtocolUtilities.Twig
                 // Only the EMG branch sets a reply text. The other branches leave GetSMSResponse
                 // empty.
                 m_smsResponse = "?EMG";
-                // "045%" becomes "45". An all-zero field such as "000%" trims down to an empty
-                // string.
-                m_batteryLevel = smsProtocolFields[3].Trim('%').TrimStart('0');
+                // "045%" becomes "45". An all-zero field such as "000%" gives "0".
+                m_batteryLevel = smsProtocolFields[3].Trim('%').TrimStart('0').PadLeft(1, '0');
                 ExtractGPSDataFromSMS(smsProtocolFields);
             }
             else
@@ -71,7 +70,7 @@ namespace ProtocolUtilities.Twig
                     m_isWithSpeakListen = true;
                     m_eventCode = (E_SYSTEM_EVENT_CODE)1005;
                     m_smsBehaviorType = E_SMS_BEHAVIOR_TYPE.STANDALONE_EVENT;
-                    m_batteryLevel = smsProtocolFields[3].Trim('%').TrimStart('0');
+                    m_batteryLevel = smsProtocolFields[3].Trim('%').TrimStart('0').PadLeft(1, '0');
                     ExtractGPSDataFromSMS(smsProtocolFields);
                 }
                 else
@@ -81,7 +80,7 @@ namespace ProtocolUtilities.Twig
                             m_isWithSpeakListen = false;
                             m_eventCode = (E_SYSTEM_EVENT_CODE)1269;
                             m_smsBehaviorType = E_SMS_BEHAVIOR_TYPE.GPS_COORDINATES_ONLY;
-                            m_batteryLevel = smsProtocolFields[3].Trim('%').TrimStart('0');
+                            m_batteryLevel = smsProtocolFields[3].Trim('%').TrimStart('0').PadLeft(1, '0');
                             ExtractGPSDataFromSMS(smsProtocolFields);
                         }
                         else
@@ -95,7 +94,7 @@ namespace ProtocolUtilities.Twig
                                     // * 1.3.X: Infos: "!INF_IMEI%BATT%NW%DATE%TIME%BATERR%HERTSER%CPU%NRJ%INFO1%INFO2%INFO3
                                     m_isWithSpeakListen = false;
                                     m_smsBehaviorType = E_SMS_BEHAVIOR_TYPE.STANDALONE_EVENT;
-                                    m_batteryLevel = smsProtocolFields[3].Trim('%').TrimStart('0');
+                                    m_batteryLevel = smsProtocolFields[3].Trim('%').TrimStart('0').PadLeft(1, '0');
                                     ExtractGPSDataFromSMS(smsProtocolFields);
                                     // Field 12 carries a three-digit info code, and any code not
                                     // listed maps to the generic "other error" event. This index

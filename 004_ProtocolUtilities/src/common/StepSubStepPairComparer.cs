@@ -42,9 +42,9 @@ namespace ProtocolUtilities.common
         private float ForceStepValue(int step)
         {
             // Pushes these steps later in the order. For example, 10 sorts between 19 and 20, and
-            // 4 sorts after 39 but before 41.
+            // 4 sorts between 40 and 41.
             if (step == 10) return 19.5F;
-            if (step == 4) return 40F;
+            if (step == 4) return 40.5F;
             if (step == 80) return 89.5F;
             if (step == 90) return 99.5F;
             if (step == 110) return 119.5F;
