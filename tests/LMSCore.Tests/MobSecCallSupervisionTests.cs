@@ -51,6 +51,8 @@ public class MobSecCallSupervisionTests
     {
         CTIConfiguration.Instance.MobSecVoiceConnectionTimeout = 30;
         Guid call = s_connectedCall;
+        for (int i = 0; i < 100000; i++)
+            MobSecCallSupervision.Instance.NotifyIncomingMobSecCall("555 1" + i, Guid.NewGuid());
         MobSecCallSupervision.Instance.StartSupervision("555 02", s_proxy, E_SYSTEM_EVENT_CODE.FALL_DETECTOR_ALARM, E_SYSTEM_EVENT_CODE.BATTERY_LEVEL_STATUS, "80%");
 
         int sec = MobSecCallSupervision.Instance.NotifyIncomingMobSecCall("555 02", call);
@@ -58,7 +60,13 @@ public class MobSecCallSupervisionTests
         Assert.Equal((int)E_SYSTEM_EVENT_CODE.FALL_DETECTOR_ALARM, sec);
         lock (s_proxy.Calls) Assert.Contains("History " + call + " BATTERY_LEVEL_STATUS 80%", s_proxy.Calls);
         Assert.Equal(call, MobSecCallSupervision.Instance.IsActiveMobSecCall("555 02"));
+        // Other calls connect on another thread while this one ends.
+        int connected = 0;
+        Thread other = new Thread(() => { for (int i = 0; i < 100000; i++) { MobSecCallSupervision.Instance.NotifyIncomingMobSecCall("555 3" + i, Guid.NewGuid()); connected++; } });
+        other.Start();
+        while (connected == 0) Thread.Sleep(0);
         MobSecCallSupervision.Instance.NotifyEndCall(call);
+        other.Join();
         Assert.Equal(Guid.Empty, MobSecCallSupervision.Instance.IsActiveMobSecCall("555 02"));
         Assert.Equal(call, MobSecCallSupervision.Instance.IsRecentMobSecCall("555 02"));
     }

@@ -51,11 +51,12 @@ namespace LMSCore.MobSec
 
         /// <summary>
         /// Returns the event id while the call for this caller number is still in its protection
-        /// interval, otherwise Guid.Empty. It reads the map without a lock.
+        /// interval, otherwise Guid.Empty.
         /// </summary>
         public Guid IsActiveMobSecCall(string cli)
         {
-            return m_activeMobSecCallsByCLI.ContainsKey(cli) && m_activeMobSecCallsByCLI[cli].IsInPI ? m_activeMobSecCallsByCLI[cli].EventID : Guid.Empty;
+            lock (m_activeMobSecCallsByCLI)
+                return m_activeMobSecCallsByCLI.ContainsKey(cli) && m_activeMobSecCallsByCLI[cli].IsInPI ? m_activeMobSecCallsByCLI[cli].EventID : Guid.Empty;
         }
 
         /// <summary>
@@ -65,12 +66,15 @@ namespace LMSCore.MobSec
         /// </summary>
         public Guid IsRecentMobSecCall(string cli)
         {
-            if (m_activeMobSecCallsByCLI.ContainsKey(cli))
+            lock (m_activeMobSecCallsByCLI)
             {
-                TimeSpan callTime = DateTime.UtcNow.Subtract(m_activeMobSecCallsByCLI[cli].VoiceConnectionTime);
-                if (callTime.TotalMinutes < 60)
+                if (m_activeMobSecCallsByCLI.ContainsKey(cli))
                 {
-                    return m_activeMobSecCallsByCLI[cli].EventID;
+                    TimeSpan callTime = DateTime.UtcNow.Subtract(m_activeMobSecCallsByCLI[cli].VoiceConnectionTime);
+                    if (callTime.TotalMinutes < 60)
+                    {
+                        return m_activeMobSecCallsByCLI[cli].EventID;
+                    }
                 }
             }
             return Guid.Empty;
@@ -124,7 +128,8 @@ namespace LMSCore.MobSec
         {
             // Recorded before the holder is checked, so IsActiveMobSecCall matches this caller
             // even when no supervision was started.
-            m_activeMobSecCallsByCLI[cli] = new MobSecCallInfo(eventGuid);
+            lock (m_activeMobSecCallsByCLI)
+                m_activeMobSecCallsByCLI[cli] = new MobSecCallInfo(eventGuid);
 
             E_SYSTEM_EVENT_CODE mainSec = E_SYSTEM_EVENT_CODE.SEC_MOBSEC;
             // Stopping under the same lock as StartSupervision keeps a new holder from being
@@ -136,13 +141,16 @@ namespace LMSCore.MobSec
                     var holder = m_temporaryEventsByCLI[cli];
                     // The pending details go under the call's own event only while the timer has
                     // not fired yet. Otherwise the timeout path has already written them under its
-                    // own id.
-                    if (holder.SupervisionRunning)
+                    // own id. The holder's lock keeps the timeout from starting in between.
+                    lock (holder)
                     {
-                        mainSec = holder.MainSec;
-                        holder.StoreHistoryDetails(eventGuid);
+                        if (holder.SupervisionRunning)
+                        {
+                            mainSec = holder.MainSec;
+                            holder.StoreHistoryDetails(eventGuid);
+                        }
+                        holder.StopSupervision();
                     }
-                    holder.StopSupervision();
                 }
             }
             // Gives SEC_MOBSEC when no supervision was running, otherwise the main code of the
@@ -161,8 +169,11 @@ namespace LMSCore.MobSec
             {
                 // First throws when no entry has this event id. The empty catch makes an unknown
                 // id a no-op.
-                var pair = m_activeMobSecCallsByCLI.First(kvp => kvp.Value.EventID == eventGuid);
-                pair.Value.IsInPI = false;
+                lock (m_activeMobSecCallsByCLI)
+                {
+                    var pair = m_activeMobSecCallsByCLI.First(kvp => kvp.Value.EventID == eventGuid);
+                    pair.Value.IsInPI = false;
+                }
             }
             catch(Exception)
             {
@@ -233,8 +244,14 @@ namespace LMSCore.MobSec
             try
             {
                 // Marks the holder as finished first, so a call that connects during the database
-                // work no longer writes its details a second time.
-                this.StopSupervision();
+                // work no longer writes its details a second time. A call that connected while
+                // this timeout was queued has already finished the holder.
+                lock (this)
+                {
+                    if (!this.SupervisionRunning)
+                        return;
+                    this.StopSupervision();
+                }
 
                 List<Guid> mobSecRelatedSubscribers = LmsDB.GetMobSecRelatedSubscribers(m_cli);
                 // A fresh parent id groups the two history rows and the created event.
