@@ -116,12 +116,13 @@ namespace HTS62_Programming_Tool
                     return 13;
 
                 case "2.05":
+                case "2.06":
                     return 14;
 
                 case "0.10":
                     return 15;
 
-                case "2.06":
+                case "2.07":
                     return 16;
 
                 case "0.12":

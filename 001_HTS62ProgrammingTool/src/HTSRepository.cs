@@ -126,13 +126,13 @@ namespace HTS62_Programming_Tool
         private void ReorderTabsAcordingToLmsWebAdmin()
         {
             Dictionary<int, string> reorderedTab = new Dictionary<int, string>();
-            // Assumes tab ids run 1..Count; a gap makes the m_tabs lookup throw
-            // KeyNotFoundException. Example: with 7 tabs, the new insertion order is
-            // 1,4,2,5,7,3,6.
-            for (int i = 1; i <= m_tabs.Count; i++)
+            // Tab ids that the file does not define are skipped. Example: with 7 tabs, the new
+            // insertion order is 1,4,2,5,7,3,6, and with 5 tabs it is 1,4,2,5,3.
+            for (int i = 1; i <= Math.Max(m_tabs.Count, 7); i++)
             {
                 int lmsTab = GetLmsDbTabNumberByTabNumber(i);
-                reorderedTab.Add(lmsTab, m_tabs[lmsTab]);
+                if (m_tabs.ContainsKey(lmsTab))
+                    reorderedTab.Add(lmsTab, m_tabs[lmsTab]);
             }
             m_tabs = reorderedTab;
         }

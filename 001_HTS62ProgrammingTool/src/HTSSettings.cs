@@ -173,11 +173,11 @@ namespace HTS62_Programming_Tool
                         case 11: /* step 110 */
                         case 12: /* step 120 */
                             {
-                                if (subStep == 0)
+                                if (subStep == 0 && subStep1 != 0)
                                 {
                                     return 1;
                                 }
-                                else if (subStep1 == 0)
+                                else if (subStep1 == 0 && subStep != 0)
                                 {
                                     return -1;
                                 }

@@ -59,6 +59,12 @@ public class HTS62ProgrammingToolTests
 
         Assert.Equal("General", repository.GetTabs()[1]);
         Assert.Equal("Unit identity number", repository.GetStepsForTab(1)[0].m_label);
+
+        HTSCarephone fiveTabs = new HTSCarephone(21);
+        fiveTabs.TabsDataFile = Path.GetTempFileName();
+        File.WriteAllLines(fiveTabs.TabsDataFile, new[] { "1;A;2057", "2;B;2057", "3;C;2057", "4;D;2057", "5;E;2057" });
+        Assert.Equal(new[] { 1, 4, 2, 5, 3 }, new HTSRepository(fiveTabs, "2057").GetTabs().Keys);
+        File.Delete(fiveTabs.TabsDataFile);
     }
 
     [Fact]
@@ -71,6 +77,7 @@ public class HTS62ProgrammingToolTests
         list.Sort();
 
         Assert.Equal(new[] { 11, 10, 20, 21, 81, 80, 91, 90, 111, 110, 121, 120 }, list.Steps.Select(s => s.Number));
+        Assert.Equal(0, list.Steps[1].CompareTo(list.Steps[1]));
     }
 
     [Fact]

@@ -54,6 +54,9 @@ public class SerialTests : IDisposable
         Assert.Equal("103", ver.HTSProduct.Build);
         Assert.Equal(21, ver.HTSProduct.CMI);
         Assert.True(ver.HTSProduct.IsProgrammableWithSerial);
+        // Older units answer with their version only.
+        Assert.Equal(14, new HTSVersion("A2.06").CMI);
+        Assert.Equal(16, new HTSVersion("A2.07").CMI);
     }
 
     [Fact]

@@ -22,9 +22,7 @@ namespace HTS62_Programming_Tool.controls
 		}
 
 		/// <summary>
-		/// Version is checked for null here, but UpdateLabelsVisibility reads Version.Build
-		/// unguarded, so a null Version still throws there. A null Build or Version leaves the old
-		/// text in place, hidden.
+		/// A null Build or Version leaves the old text in place, hidden; a null Version hides both.
 		/// </summary>
 		public void UpdateData(HTSCarephone carephone)
 		{
@@ -45,12 +43,13 @@ namespace HTS62_Programming_Tool.controls
 
 		private void UpdateLabelsVisibility(HTSCarephone carephone)
 		{
-			lblBuild.Visible = lblBuildValue.Visible = (carephone.Version.Build != null);
-			lblVersion.Visible = lblVersionValue.Visible = (carephone.Version.Version != null);
+			HTSVersion version = carephone.Version ?? new HTSVersion();
+			lblBuild.Visible = lblBuildValue.Visible = (version.Build != null);
+			lblVersion.Visible = lblVersionValue.Visible = (version.Version != null);
 			lblSerialNumber.Visible = false;
 			// The update link shares its position with the serial number row, which is always
 			// hidden, and shows only when no build was reported.
-			lblUpdateMessage.Visible = carephone.Version.Build == null;
+			lblUpdateMessage.Visible = version.Build == null;
 		}
 
 		/// <summary>
