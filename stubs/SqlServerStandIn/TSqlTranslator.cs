@@ -1,5 +1,5 @@
 // Stand-in for SQL Server: turns the T-SQL forms that the LMS code sends into SQLite's.
-// Splits a batch into statements, and rewrites [names], db.dbo. prefixes, TOP n, CONVERT,
+// Splits a batch into statements, and rewrites [names], dbo. prefixes, TOP n, CONVERT,
 // DELETE without FROM and the column types of CREATE TABLE, as far as the LMS code and its
 // schema use them.
 using System.Text;
@@ -139,7 +139,7 @@ static class TSqlTranslator
         return Join(t);
     }
 
-    /// <summary>Drops the database and dbo parts of names: [db].[dbo].[t] and dbo.t become t.</summary>
+    /// <summary>Drops the dbo part of names: [dbo].[t] and dbo.t become t.</summary>
     static List<Tok> DropDbo(List<Tok> input)
     {
         var t = new List<Tok>(input);
@@ -147,10 +147,8 @@ static class TSqlTranslator
         {
             if (t[i].IsName && t[i].Text.Equals("dbo", StringComparison.OrdinalIgnoreCase) && t[i + 1].Is("."))
             {
-                int start = i;
-                if (i >= 2 && t[i - 1].Is(".") && t[i - 2].IsName) start = i - 2;
-                t.RemoveRange(start, i + 2 - start);
-                i = start - 1;
+                t.RemoveRange(i, 2);
+                i--;
             }
         }
         return t;

@@ -47,5 +47,20 @@ public class CTIConfigurationTests
         {
             config.SchedulerLogLevel = old;
         }
+
+        // A file that is no longer XML is reported, and a change does not replace it.
+        string good = System.IO.File.ReadAllText(File);
+        string broken = good.Substring(0, good.Length / 2);
+        System.IO.File.WriteAllText(File, broken);
+        try
+        {
+            config.SchedulerLogLevel = old + 1;
+            Assert.Equal(broken, System.IO.File.ReadAllText(File));
+            Assert.Contains("Please edit file manually", Assert.ThrowsAny<Exception>(() => config.SchedulerLogLevel).Message);
+        }
+        finally
+        {
+            System.IO.File.WriteAllText(File, good);
+        }
     }
 }

@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using NordeNia;
@@ -75,6 +77,7 @@ public class SetupFormTests : ISchedulerSetup, ISMSSetup
 
             Find<ComboBox>(form, "comboBoxLogLevel").SelectedIndex = 2;
             Find<TextBox>(form, "tbxSIPDomain").Text = "sip.example.test";
+            Assert.NotEqual('\0', Find<TextBox>(form, "tbxSIPAuthenticationPassword").PasswordChar);
             Find<TextBox>(form, "tbxCountryCode").Text = "+47";
             Find<Button>(form, "btnOk").PerformClick();
         }
@@ -85,5 +88,22 @@ public class SetupFormTests : ISchedulerSetup, ISMSSetup
         Assert.Equal("+47", file.Descendants("SMS.CountryCode").Single().Value);
         Assert.Equal("2", file.Descendants("Scheduler.LogLevel").Single().Value);
         Assert.Equal(instance, file.Descendants("DB.SQLServerInstance").Single().Value);
+    }
+
+    [Fact]
+    public void ClosingTheDialogDuringAConnectionTestLeavesTheHostRunning()
+    {
+        // A server that takes the connection and answers only once the dialog is closed.
+        TcpListener server = new TcpListener(IPAddress.Loopback, 0);
+        server.Start();
+        CTIConfiguration.Instance.SQLServerInstance = "127.0.0.1," + ((IPEndPoint)server.LocalEndpoint).Port;
+        SetupForm form = new SetupForm(this, this);
+        form.Show();
+        WaitFor(() => server.Pending());
+        using (Socket client = server.AcceptSocket())
+            form.Dispose();
+        // The test now fails on its worker thread, which must not report to the closed dialog.
+        System.Threading.Thread.Sleep(1000);
+        server.Stop();
     }
 }

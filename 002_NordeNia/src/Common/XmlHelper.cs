@@ -58,8 +58,7 @@ namespace Common
                     fs.SetLength(0);
                     XmlDocument newDoc = new XmlDocument();
                     newDoc.LoadXml(document.InnerXml);
-                    // ASCII encoding: characters outside ASCII are not written as themselves.
-                    XmlTextWriter writer = new XmlTextWriter(fs, System.Text.Encoding.ASCII);
+                    XmlTextWriter writer = new XmlTextWriter(fs, System.Text.Encoding.UTF8);
                     writer.Formatting = Formatting.Indented;
                     newDoc.Save(writer);
                 }
@@ -175,8 +174,9 @@ namespace Common
 
         private void GetXmlDoc(FileStream fs, ref XmlDocument doc, ref XmlElement mainNode)
         {
-            // An empty, unreadable or wrongly rooted file is replaced in memory by a fresh
-            // document with only the root element. Nothing is saved until SetValue writes.
+            // An empty file is replaced in memory by a fresh document with only the root element.
+            // Nothing is saved until SetValue writes. An unreadable or wrongly rooted file is
+            // reported as an XmlException and left as it is, so its settings are not lost.
             doc = new XmlDocument();
             mainNode = null;      
             try
@@ -187,11 +187,13 @@ namespace Common
                 {
                     string msg = "Document element is not " + m_documentElementName;
                     Trace.Instance.Error(msg);
-                    throw new Exception(msg);
+                    throw new XmlException(msg);
                 }
             }
             catch
             {
+                if (fs.Length > 0)
+                    throw;
                 // uninitialized file
                 doc = new XmlDocument();
                 doc.AppendChild(doc.CreateXmlDeclaration("1.0", "utf-8", null));
@@ -203,8 +205,8 @@ namespace Common
 
 
         /// <summary>
-        /// Retries while the file is locked. After 21 IOExceptions, with no wait between attempts,
-        /// the last one is rethrown; other exceptions are rethrown at once.
+        /// Retries while the file is locked. After 21 IOExceptions, 100 ms apart, the last one is
+        /// rethrown; other exceptions are rethrown at once.
         /// </summary>
         private FileStream GetFileStream()
         {
@@ -225,6 +227,7 @@ namespace Common
                         Trace.Instance.Error(msg);
                         throw ioEx;
                     }
+                    System.Threading.Thread.Sleep(100);
                 }
                 catch (Exception ex)
                 {

@@ -145,8 +145,8 @@ namespace NordeNia
 		/// </summary>
 		public void EditSetup(ISchedulerSetup scheduler, ISMSSetup smsManager)
         {
-			SetupForm setup = new SetupForm(scheduler, smsManager);
-            setup.ShowDialog();
+			using (SetupForm setup = new SetupForm(scheduler, smsManager))
+                setup.ShowDialog();
         }
 
         /// <summary>
@@ -171,10 +171,12 @@ namespace NordeNia
             }
             catch (Exception)
             {
-                DBConnectionForm dbConnection = new DBConnectionForm();
-                if (dbConnection.ShowDialog() == DialogResult.Cancel)
+                using (DBConnectionForm dbConnection = new DBConnectionForm())
                 {
-                    return false;
+                    if (dbConnection.ShowDialog() == DialogResult.Cancel)
+                    {
+                        return false;
+                    }
                 }
             }
 

@@ -54,7 +54,7 @@ namespace NordeNia
 
                 // Matches the stored text against VPDID cast to varchar(36), the length of a GUID
                 // in its usual hyphenated form.
-                SqlCommand cmdGetValue = new SqlCommand("SELECT vpd.VPDID FROM [ISA_LMS_V5_E].[dbo].[VirtualPrivateDatabase] vpd, [ISA_LMS_V5_E].[dbo].[SystemMetaInfo] smi WHERE smi.MetaContent = CAST(vpd.VPDID as varchar(36)) AND smi.MetaName = @MetaName", sqlConnection);
+                SqlCommand cmdGetValue = new SqlCommand("SELECT vpd.VPDID FROM VirtualPrivateDatabase vpd, SystemMetaInfo smi WHERE smi.MetaContent = CAST(vpd.VPDID as varchar(36)) AND smi.MetaName = @MetaName", sqlConnection);
                 cmdGetValue.Parameters.AddWithValue("@MetaName", (object)DBMember ?? string.Empty);
                 Object retVal = cmdGetValue.ExecuteScalar();
 

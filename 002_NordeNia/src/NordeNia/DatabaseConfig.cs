@@ -78,25 +78,27 @@ namespace NordeNia
             // returned.
             try
             {
-                RegistryKey instance = basekey.OpenSubKey(@"SOFTWARE\Microsoft\Microsoft SQL Server");
-                string[] discoveredInstances = (string[])instance.GetValue("InstalledInstances");
-
-                if ((discoveredInstances != null) && (discoveredInstances.Length > 0))
+                using (basekey)
+                using (RegistryKey instance = basekey.OpenSubKey(@"SOFTWARE\Microsoft\Microsoft SQL Server"))
                 {
-                    instances = new string[discoveredInstances.Length];
-                    int i = 0;
-                    foreach (string instanceName in discoveredInstances)
+                    string[] discoveredInstances = (string[])instance.GetValue("InstalledInstances");
+
+                    if ((discoveredInstances != null) && (discoveredInstances.Length > 0))
                     {
-                        // The default instance is addressed by machine name alone. Named instances
-                        // take the form MACHINE\NAME.
-                        if (instanceName == "MSSQLSERVER")
-                            instances[i] = Environment.MachineName;
-                        else
-                            instances[i] = Environment.MachineName + @"\" + instanceName;
-                        i++;
+                        instances = new string[discoveredInstances.Length];
+                        int i = 0;
+                        foreach (string instanceName in discoveredInstances)
+                        {
+                            // The default instance is addressed by machine name alone. Named instances
+                            // take the form MACHINE\NAME.
+                            if (instanceName == "MSSQLSERVER")
+                                instances[i] = Environment.MachineName;
+                            else
+                                instances[i] = Environment.MachineName + @"\" + instanceName;
+                            i++;
+                        }
                     }
                 }
-
             }
             catch
             {
@@ -155,8 +157,9 @@ namespace NordeNia
         public void CheckDBConnection()
         {
             // A new thread is started on every call. Load and the button can each start one. The
-            // button is disabled only once the worker reaches its Invoke, so two checks may
-            // overlap and share the result flags.
+            // button is disabled before the worker starts, so a click cannot start a second check
+            // while one is running.
+            btnCheckDBAccess.Enabled = false;
             Thread td_CheckDBConnection = new Thread(CheckDBConnectionAsync);
             td_CheckDBConnection.Name = "CheckDBConnectionAsync";
             // The control values are copied into an array here, on the UI thread, because the
@@ -213,6 +216,9 @@ namespace NordeNia
                     msg = "ODBC Connection failed (check DSN)\r\n";
 
                 msg += ex.Message;
+                // A dialog closed during the test has nothing left to report to.
+                if (IsDisposed)
+                    return;
                 // The failure event is raised before the status text is set, while the success
                 // path sets the text first. Handlers on the failure path therefore still see the
                 // earlier status.
@@ -223,7 +229,8 @@ namespace NordeNia
             }
             finally
             {
-                this.Invoke(new UpdateDBButtonStateDelegate(UpdateDBButtonState), true);
+                if (!IsDisposed)
+                    this.Invoke(new UpdateDBButtonStateDelegate(UpdateDBButtonState), true);
             }
         }
 

@@ -81,6 +81,7 @@ namespace NordeNia
 			// 
 			this.tbxSIPAuthenticationPassword.Location = new System.Drawing.Point(173, 55);
 			this.tbxSIPAuthenticationPassword.Name = "tbxSIPAuthenticationPassword";
+			this.tbxSIPAuthenticationPassword.PasswordChar = '*';
 			this.tbxSIPAuthenticationPassword.Size = new System.Drawing.Size(249, 20);
 			this.tbxSIPAuthenticationPassword.TabIndex = 2;
 			// 
