@@ -1,5 +1,4 @@
 using System;
-using System.Threading;
 using System.Globalization;
 namespace ProtocolUtilities.Telralix680
 {
