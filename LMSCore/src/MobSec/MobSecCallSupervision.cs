@@ -255,9 +255,9 @@ namespace LMSCore.MobSec
 
                 List<Guid> mobSecRelatedSubscribers = LmsDB.GetMobSecRelatedSubscribers(m_cli);
                 // A fresh parent id groups the two history rows and the created event.
-                Guid parrentID = Guid.NewGuid();
-                m_proxy.WriteHistoryDetail(parrentID, (int)m_mainSec, "");
-                m_proxy.WriteHistoryDetail(parrentID, (int)m_detailSec, m_detailPayload);
+                Guid parentID = Guid.NewGuid();
+                m_proxy.WriteHistoryDetail(parentID, (int)m_mainSec, "");
+                m_proxy.WriteHistoryDetail(parentID, (int)m_detailSec, m_detailPayload);
 
                 //Report a missing phone call unless the event should be converted to a normal one
                 E_SYSTEM_EVENT_CODE mainSecToSend = m_mainSec;
@@ -273,15 +273,15 @@ namespace LMSCore.MobSec
                 switch (mobSecRelatedSubscribers.Count)
                 {
                     case 0:
-                        m_proxy.CreateEventOnPI(parrentID, (int)mainSecToSend, m_cli, LmsDB.GetDBFormattedCLI(m_cli), !m_createNormalWithoutSpeakListenEventIfTimeout);
+                        m_proxy.CreateEventOnPI(parentID, (int)mainSecToSend, m_cli, LmsDB.GetDBFormattedCLI(m_cli), !m_createNormalWithoutSpeakListenEventIfTimeout);
                         break;
                     case 1:
                         // This overload takes the formatted and raw numbers in the reverse order
                         // from the no-subscriber case above.
-                        m_proxy.CreateEventOnPI(parrentID, mobSecRelatedSubscribers[0], (int)mainSecToSend, LmsDB.GetDBFormattedCLI(m_cli), m_cli, !m_createNormalWithoutSpeakListenEventIfTimeout);
+                        m_proxy.CreateEventOnPI(parentID, mobSecRelatedSubscribers[0], (int)mainSecToSend, LmsDB.GetDBFormattedCLI(m_cli), m_cli, !m_createNormalWithoutSpeakListenEventIfTimeout);
                         break;
                     default:
-                        m_proxy.CreateMultipleSubscriberEventOnPI(parrentID, (int)mainSecToSend, LmsDB.GetDBFormattedCLI(m_cli), m_cli, !m_createNormalWithoutSpeakListenEventIfTimeout);
+                        m_proxy.CreateMultipleSubscriberEventOnPI(parentID, (int)mainSecToSend, LmsDB.GetDBFormattedCLI(m_cli), m_cli, !m_createNormalWithoutSpeakListenEventIfTimeout);
                         break;
                 }
             }
