@@ -389,7 +389,7 @@ namespace LMSCore.DB
         /// <returns></returns>
         public static string GetMobSecDevicePhoneNumber(Guid subscriberGUID)
         {
-            string phoneLabel = String.Empty;
+            string phoneNumber = String.Empty;
             try
             {
                 using (SqlConnection connection = new SqlConnection(CTIConfiguration.Instance.ConnectionString))
@@ -401,19 +401,19 @@ namespace LMSCore.DB
                     string sql = "SELECT CLI FROM CLITranslator INNER JOIN SubscriberCore ON SubscriberCore.Phone3 = CLITranslator.ID WHERE SubscriberCore.ID = '" + subscriberGUID + "'";
                     SqlCommand myCommand = new SqlCommand(sql, connection);
                     object intermediateResult = myCommand.ExecuteScalar();
-                    phoneLabel = intermediateResult.ToString();
+                    phoneNumber = intermediateResult.ToString();
                 }
             }
             catch (Exception e)
             {
                 Trace.Instance.Error(e);
             }
-            return phoneLabel;
+            return phoneNumber;
         }
 
         public static string GetPhoneNumberFromCLITranslatorId(Guid cliTranslatorId)
         {
-            string phoneLabel = String.Empty;
+            string phoneNumber = String.Empty;
             try
             {
                 using (SqlConnection connection = new SqlConnection(CTIConfiguration.Instance.ConnectionString))
@@ -423,14 +423,14 @@ namespace LMSCore.DB
                     string sql = "SELECT CLI FROM CLITranslator WHERE CLITranslator.ID = '" + cliTranslatorId + "'";
                     SqlCommand myCommand = new SqlCommand(sql, connection);
                     object intermediateResult = myCommand.ExecuteScalar();
-                    phoneLabel = intermediateResult.ToString();
+                    phoneNumber = intermediateResult.ToString();
                 }
             }
             catch (Exception e)
             {
                 Trace.Instance.Error(e);
             }
-            return phoneLabel;
+            return phoneNumber;
         }
 
         public static string GetSubscriberFromCLITranslatorId(Guid cliTranslatorId)
