@@ -19,7 +19,7 @@ namespace NordeNia
 			tbxSIPDomain.Text = CTIConfiguration.Instance.SCAIPServerSIPDomain;
 			// Needed because setting Checked before the handler runs may not match the designer
 			// default, which leaves the group box disabled.
-			UpdateConfigActiviation();
+			UpdateConfigActivation();
 		}
 
 	    /// <summary>
@@ -34,14 +34,14 @@ namespace NordeNia
 			CTIConfiguration.Instance.SCAIPServerSIPDomain = tbxSIPDomain.Text;
 		}
 
-		private void UpdateConfigActiviation()
+		private void UpdateConfigActivation()
 		{
 			gbxSCAIPSIPSettings.Enabled = cbxSCAIPSupport.Checked;
 		}
 
 		private void cbxSCAIPSupport_CheckedChanged(object sender, EventArgs e)
 		{
-			UpdateConfigActiviation();
+			UpdateConfigActivation();
 		}
 	}
 }

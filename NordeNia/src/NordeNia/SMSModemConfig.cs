@@ -20,7 +20,7 @@ namespace NordeNia
 			numModemIPPort.Value = CTIConfiguration.Instance.SMSModemIPPort;
 			cbxSMSLogging.Checked = CTIConfiguration.Instance.SMSLoggingEnabled;
 			tbxCountryCode.Text = CTIConfiguration.Instance.SMSCountryCode;
-			UpdateConfigActiviation();
+			UpdateConfigActivation();
 		}
 
 		/// <summary>
@@ -39,7 +39,7 @@ namespace NordeNia
 			CTIConfiguration.Instance.SMSCountryCode = tbxCountryCode.Text;
 		}
 
-		private void UpdateConfigActiviation()
+		private void UpdateConfigActivation()
 		{
 			gbxSMSModem.Enabled = cbxSMSEnabled.Checked;
 			tbxRS232Port.Enabled = rbRS232.Checked;
@@ -48,7 +48,7 @@ namespace NordeNia
 
 		private void cbxAnyCtrl_CheckedChanged(object sender, EventArgs e)
 		{
-			UpdateConfigActiviation();
+			UpdateConfigActivation();
 		}
 	}
 }
