@@ -21,7 +21,7 @@ namespace NordeNia
 
         private bool m_checkedAfterChange;
         private bool m_DBConSqlOk;
-        private bool m_DBConAdoOk;
+        private bool m_DBConOdbcOk;
         private bool m_restartNeeded;
 
         public bool RestartNeeded
@@ -113,7 +113,7 @@ namespace NordeNia
 
         public bool DBConnectionOk
         {
-            get { return m_DBConSqlOk && m_DBConAdoOk; }
+            get { return m_DBConSqlOk && m_DBConOdbcOk; }
         }
 
         private void DatabaseConfig_Load(object sender, EventArgs e)
@@ -183,20 +183,20 @@ namespace NordeNia
             // Both flags are cleared before testing, so DBConnectionOk reads false while a check
             // is still running.
             m_DBConSqlOk = false;
-            m_DBConAdoOk = false;
+            m_DBConOdbcOk = false;
             this.Invoke(new UpdateDBConnectionStatusDelegate(UpdateDBConnectionStatus), "Testing DB connection...", enDBConnectionTest.OnGoing);
             this.Invoke(new UpdateDBButtonStateDelegate(UpdateDBButtonState), false);
             try
             {
                 string[] args = (string[])obj;
                 // The order of these calls sets what the catch reports. m_DBConSqlOk becomes true
-                // only after the SqlClient check returns, and m_DBConAdoOk only after the ODBC
+                // only after the SqlClient check returns, and m_DBConOdbcOk only after the ODBC
                 // check returns. If the Guid comparison fails, both flags are already true, so the
                 // message holds just the exception text.
                 Guid ins1 = DBConfigHelper.CheckADOConnection(args[0], args[1], args[2], args[3]);
                 m_DBConSqlOk = true;
                 Guid ins2 = DBConfigHelper.CheckODBCConnection(args[4], args[2], args[3]);
-                m_DBConAdoOk = true;
+                m_DBConOdbcOk = true;
                 // Two reachable connections are not enough: the Guid from each check must match,
                 // so the instance entry and the DSN must resolve to the same server.
                 if (ins1 != ins2)
@@ -212,7 +212,7 @@ namespace NordeNia
                 string msg = string.Empty;
                 if (!m_DBConSqlOk)
                     msg = "SQL Client connection failed\r\n";
-                else if (!m_DBConAdoOk)
+                else if (!m_DBConOdbcOk)
                     msg = "ODBC Connection failed (check DSN)\r\n";
 
                 msg += ex.Message;
