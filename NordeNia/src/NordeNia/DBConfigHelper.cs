@@ -81,10 +81,10 @@ namespace NordeNia
                         "UPDATE SystemMetaInfo SET MetaContent = @MetaContent WHERE MetaName = @MetaName " +
                         "ELSE " +
                         "INSERT INTO SystemMetaInfo (MetaName, MetaContent) VALUES (@MetaName, @MetaContent)";
-                SqlCommand cmdGetValue = new SqlCommand(cmdSQL, sqlConnection);
-                cmdGetValue.Parameters.AddWithValue("@MetaName", (object)MetaName ?? string.Empty);
-                cmdGetValue.Parameters.AddWithValue("@MetaContent", value.ToString());
-                cmdGetValue.ExecuteNonQuery();
+                SqlCommand cmdSetValue = new SqlCommand(cmdSQL, sqlConnection);
+                cmdSetValue.Parameters.AddWithValue("@MetaName", (object)MetaName ?? string.Empty);
+                cmdSetValue.Parameters.AddWithValue("@MetaContent", value.ToString());
+                cmdSetValue.ExecuteNonQuery();
             }
         }
 
