@@ -31,7 +31,7 @@ namespace NordeNia
                 SqlCommand cmdGetValue = new SqlCommand("SELECT MetaContent FROM SystemMetaInfo WHERE MetaName = @MetaName", sqlConnection);
                 // A null name is sent as an empty string, because AddWithValue with null would
                 // leave the parameter without a value.
-                cmdGetValue.Parameters.AddWithValue("@MetaName", (object)DBMember ?? string.Empty);
+                cmdGetValue.Parameters.AddWithValue("@MetaName", DBMember ?? string.Empty);
                 Object retVal = cmdGetValue.ExecuteScalar();
 
                 // Only the text "true", in any letter case, counts as set. A missing row or any
@@ -55,7 +55,7 @@ namespace NordeNia
                 // Matches the stored text against VPDID cast to varchar(36), the length of a GUID
                 // in its usual hyphenated form.
                 SqlCommand cmdGetValue = new SqlCommand("SELECT vpd.VPDID FROM VirtualPrivateDatabase vpd, SystemMetaInfo smi WHERE smi.MetaContent = CAST(vpd.VPDID as varchar(36)) AND smi.MetaName = @MetaName", sqlConnection);
-                cmdGetValue.Parameters.AddWithValue("@MetaName", (object)DBMember ?? string.Empty);
+                cmdGetValue.Parameters.AddWithValue("@MetaName", DBMember ?? string.Empty);
                 Object retVal = cmdGetValue.ExecuteScalar();
 
                 // Returns Guid.Empty unless the column comes back as a Guid.
@@ -82,7 +82,7 @@ namespace NordeNia
                         "ELSE " +
                         "INSERT INTO SystemMetaInfo (MetaName, MetaContent) VALUES (@MetaName, @MetaContent)";
                 SqlCommand cmdSetValue = new SqlCommand(cmdSQL, sqlConnection);
-                cmdSetValue.Parameters.AddWithValue("@MetaName", (object)MetaName ?? string.Empty);
+                cmdSetValue.Parameters.AddWithValue("@MetaName", MetaName ?? string.Empty);
                 cmdSetValue.Parameters.AddWithValue("@MetaContent", value.ToString());
                 cmdSetValue.ExecuteNonQuery();
             }
