@@ -149,8 +149,7 @@ namespace Common
                 {
                     // The InnerText conversion can throw on bad text; the catch below turns that
                     // into the same "edit file manually" error as a missing node.
-                    T returnValue = (T)Convert.ChangeType(node.InnerText, typeof(T));
-                    return returnValue;
+                    return (T)Convert.ChangeType(node.InnerText, typeof(T));
                 }
                 else
                 {

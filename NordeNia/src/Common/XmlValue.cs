@@ -25,26 +25,22 @@ namespace Common
             {
                 // ChangeType picks the matching Init overload; T is already int here, so this only
                 // satisfies the compiler.
-                int test = (int)Convert.ChangeType(defValue, typeof(Int32));
-                cnfg.Init(m_tag, test);
+                cnfg.Init(m_tag, (int)Convert.ChangeType(defValue, typeof(Int32)));
                 return;
             }
             if (tType == typeof(Boolean))
             {
-                bool test = (bool)Convert.ChangeType(defValue, typeof(Boolean));
-                cnfg.Init(m_tag, test);
+                cnfg.Init(m_tag, (bool)Convert.ChangeType(defValue, typeof(Boolean)));
                 return;
             }
             if (tType == typeof(string))
             {
-                string test = (string)Convert.ChangeType(defValue, typeof(string));
-                cnfg.Init(m_tag, test);
+                cnfg.Init(m_tag, (string)Convert.ChangeType(defValue, typeof(string)));
                 return;
             }
             if (tType == typeof(double))
             {
-                double test = (double)Convert.ChangeType(defValue, typeof(double));
-                cnfg.Init(m_tag, test);
+                cnfg.Init(m_tag, (double)Convert.ChangeType(defValue, typeof(double)));
                 return;
             }
             // Reached only for an unsupported T; the message is traced before the throw.
@@ -64,29 +60,25 @@ namespace Common
                 {
                     int result;
                     cnfg.Get(m_tag, out result);
-                    T retVal = (T)Convert.ChangeType(result, typeof(T));
-                    return retVal;
+                    return (T)Convert.ChangeType(result, typeof(T));
                 }
                 if (tType == typeof(Boolean))
                 {
                     bool result;
                     cnfg.Get(m_tag, out result);
-                    T retVal = (T)Convert.ChangeType(result, typeof(T));
-                    return retVal;
+                    return (T)Convert.ChangeType(result, typeof(T));
                 }
                 if (tType == typeof(string))
                 {
                     string result;
                     cnfg.Get(m_tag, out result);
-                    T retVal = (T)Convert.ChangeType(result, typeof(T));
-                    return retVal;
+                    return (T)Convert.ChangeType(result, typeof(T));
                 }
                 if (tType == typeof(double))
                 {
                     double result;
                     cnfg.Get(m_tag, out result);
-                    T retVal = (T)Convert.ChangeType(result, typeof(T));
-                    return retVal;
+                    return (T)Convert.ChangeType(result, typeof(T));
                 }
                 String msg = "unimplemented type:" + tType;
                 Trace.Instance.Error(msg);
@@ -98,26 +90,22 @@ namespace Common
                 Type tType = typeof(T);
                 if (tType == typeof(Int32))
                 {
-                    int test = (int)Convert.ChangeType(value, typeof(Int32));
-                    cnfg.Set(m_tag, test);
+                    cnfg.Set(m_tag, (int)Convert.ChangeType(value, typeof(Int32)));
                     return;
                 }
                 if (tType == typeof(Boolean))
                 {
-                    bool test = (bool)Convert.ChangeType(value, typeof(Boolean));
-                    cnfg.Set(m_tag, test);
+                    cnfg.Set(m_tag, (bool)Convert.ChangeType(value, typeof(Boolean)));
                     return;
                 }
                 if (tType == typeof(string))
                 {
-                    string test = (string)Convert.ChangeType(value, typeof(string));
-                    cnfg.Set(m_tag, test);
+                    cnfg.Set(m_tag, (string)Convert.ChangeType(value, typeof(string)));
                     return;
                 }
                 if (tType == typeof(double))
                 {
-                    double test = (double)Convert.ChangeType(value, typeof(double));
-                    cnfg.Set(m_tag, test);
+                    cnfg.Set(m_tag, (double)Convert.ChangeType(value, typeof(double)));
                     return;
                 }
                 String msg = "unimplemented type:" + tType;
