@@ -128,9 +128,7 @@ namespace NordeNia
             builder.Password = DBPwd ?? string.Empty;
             builder.InitialCatalog = DBName ?? string.Empty;
             builder.DataSource = sqlInstance ?? string.Empty;
-            string connection = builder.ConnectionString;
-
-            SqlConnection sqlConnection = new SqlConnection(connection);
+            SqlConnection sqlConnection = new SqlConnection(builder.ConnectionString);
             try
             {
                 // Ret Val indicator
@@ -170,9 +168,7 @@ namespace NordeNia
             builder.Dsn = DSN ?? string.Empty;
             builder["UID"] = DBUser ?? string.Empty;
             builder["PWD"] = DBPwd ?? string.Empty;
-            string connection = builder.ConnectionString;
-
-            OdbcConnection connObj = new OdbcConnection(connection);
+            OdbcConnection connObj = new OdbcConnection(builder.ConnectionString);
             try
             {
                 // Ret Val indicator
