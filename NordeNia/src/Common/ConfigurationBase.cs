@@ -70,8 +70,8 @@ namespace Common
         public void Init(string tag, int defValue)
         {
             // The last argument true means the default is stored only when no value is present.
-            XmlHelper<int> value = new XmlHelper<int>(GetConfigFile(), m_xmlRoot);
-            value.SetValue(tag, defValue, true);
+            XmlHelper<int> configValue = new XmlHelper<int>(GetConfigFile(), m_xmlRoot);
+            configValue.SetValue(tag, defValue, true);
         }
 
 
@@ -105,8 +105,8 @@ namespace Common
 
         public void Init(string tag, string defValue)
         {
-            XmlHelper<string> value = new XmlHelper<string>(GetConfigFile(), m_xmlRoot);
-            value.SetValue(tag, defValue, true);
+            XmlHelper<string> configValue = new XmlHelper<string>(GetConfigFile(), m_xmlRoot);
+            configValue.SetValue(tag, defValue, true);
         }
 
         public bool Exists(string tag)
@@ -131,8 +131,8 @@ namespace Common
 
         public void Init(string tag, double defValue)
         {
-            XmlHelper<double> value = new XmlHelper<double>(GetConfigFile(), m_xmlRoot);
-            value.SetValue(tag, defValue, true);
+            XmlHelper<double> configValue = new XmlHelper<double>(GetConfigFile(), m_xmlRoot);
+            configValue.SetValue(tag, defValue, true);
         }
 
 
@@ -166,8 +166,8 @@ namespace Common
 
         public void Init(string tag, bool defValue)
         {
-            XmlHelper<bool> value = new XmlHelper<bool>(GetConfigFile(), m_xmlRoot);
-            value.SetValue(tag, defValue, true);
+            XmlHelper<bool> configValue = new XmlHelper<bool>(GetConfigFile(), m_xmlRoot);
+            configValue.SetValue(tag, defValue, true);
         }
 
 
