@@ -56,11 +56,11 @@ namespace NordeNia
                 // in its usual hyphenated form.
                 SqlCommand cmdGetValue = new SqlCommand("SELECT vpd.VPDID FROM VirtualPrivateDatabase vpd, SystemMetaInfo smi WHERE smi.MetaContent = CAST(vpd.VPDID as varchar(36)) AND smi.MetaName = @MetaName", sqlConnection);
                 cmdGetValue.Parameters.AddWithValue("@MetaName", DBMember ?? string.Empty);
-                Object retVal = cmdGetValue.ExecuteScalar();
+                Object retValRaw = cmdGetValue.ExecuteScalar();
 
                 // Returns Guid.Empty unless the column comes back as a Guid.
-                if (retVal != null && retVal.GetType() == typeof(Guid))
-                    retValue = (Guid)retVal;  // Valid GUID
+                if (retValRaw != null && retValRaw.GetType() == typeof(Guid))
+                    retValue = (Guid)retValRaw;  // Valid GUID
 
                 return retValue;
             }
