@@ -224,9 +224,9 @@ namespace HTS62_Programming_Tool
         /// <summary>
         /// Polls every 500 ms and throws only if the unit is still booting after the last attempt.
         /// </summary>
-        public void WaitForHTSToBeReady(int attemps)
+        public void WaitForHTSToBeReady(int attempts)
         {
-            for (int i = 0; i < attemps; i++)
+            for (int i = 0; i < attempts; i++)
             {
                 int cmd = this.GetSystemStatus();
 
@@ -237,7 +237,7 @@ namespace HTS62_Programming_Tool
 
                 Thread.Sleep(500);
 
-                if (i == (attemps - 1))
+                if (i == (attempts - 1))
                 {
                     throw new Exception("HTS Not ready. Still in booting state!");
                 }
