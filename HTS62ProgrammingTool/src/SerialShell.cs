@@ -228,9 +228,9 @@ namespace HTS62_Programming_Tool
         {
             for (int i = 0; i < attempts; i++)
             {
-                int cmd = this.GetSystemStatus();
+                int status = this.GetSystemStatus();
 
-                if ((cmd & (int)SystemStatus.STAT_BOOTING) != (int)SystemStatus.STAT_BOOTING)
+                if ((status & (int)SystemStatus.STAT_BOOTING) != (int)SystemStatus.STAT_BOOTING)
                 {
                     break;
                 }
