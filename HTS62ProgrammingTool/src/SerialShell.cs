@@ -167,8 +167,7 @@ namespace HTS62_Programming_Tool
 
         public string GetVersion(int timeout)
         {
-            string resultStr = this.SendCommand("ver", timeout);
-            return resultStr;
+            return this.SendCommand("ver", timeout);
         }
 
         /// <summary>
