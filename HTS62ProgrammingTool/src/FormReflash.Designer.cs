@@ -142,7 +142,7 @@ namespace HTS62_Programming_Tool
             this.Name = "FormReflash";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "Carephone 6x Reflash";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.MainForm_FormClosing);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FormReflash_FormClosing);
             this.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.Control_KeyPress);
             this.tableLayoutPanel1.ResumeLayout(false);
             this.panel1.ResumeLayout(false);

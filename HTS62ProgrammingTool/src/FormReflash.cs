@@ -369,7 +369,7 @@ namespace HTS62_Programming_Tool
             m_currentStep = step;
         }
 
-        private void MainForm_FormClosing(object sender, FormClosingEventArgs e)
+        private void FormReflash_FormClosing(object sender, FormClosingEventArgs e)
         {
             // Closing is refused while programming so the ports are not closed in the middle of a
             // flash.
