@@ -105,9 +105,9 @@ namespace HTS62_Programming_Tool
             return m_repository.GetStepsForTab(tabNumber);
         }
 
-        public List<int> GetAvilablesLanguages()
+        public List<int> GetAvailableLanguages()
         {
-            return m_repository.GetAvilablesLanguages();
+            return m_repository.GetAvailableLanguages();
         }
         #endregion
 

@@ -186,12 +186,12 @@ namespace HTS62_Programming_Tool
             return new Dictionary<int, string>(m_tabs);
         }
 
-        public List<int> GetAvilablesLanguages()
+        public List<int> GetAvailableLanguages()
         {
             return new List<int>(m_availableLanguages);
         }
 
-        public bool IsLanguageAvilable(int lcid)
+        public bool IsLanguageAvailable(int lcid)
         {
             return m_availableLanguages.Contains(lcid);
         }

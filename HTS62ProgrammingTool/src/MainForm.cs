@@ -151,7 +151,7 @@ namespace HTS62_Programming_Tool
         private void BuildLanguageMenu()
         {
             menuLanguage.DropDownItems.Clear();
-            foreach (int lcid in m_manager.GetAvilablesLanguages())
+            foreach (int lcid in m_manager.GetAvailableLanguages())
             {
                 ToolStripMenuItem item = new ToolStripMenuItem(new CultureInfo(lcid).DisplayName);
                 item.Checked = lcid.ToString() == Language;
