@@ -35,7 +35,7 @@ namespace HTS62_Programming_Tool
         /// Rebuilds the repository for the same carephone in the given language, replacing the
         /// current one.
         /// </summary>
-        public void ChangeRepositoryLanugage(string lcid)
+        public void ChangeRepositoryLanguage(string lcid)
         {
             m_repository = new HTSRepository(m_repository.CarephoneType, lcid);
         }

@@ -169,7 +169,7 @@ namespace HTS62_Programming_Tool
                     edits[field.Step] = field.ActualValue;
             }
             Properties.Settings.Default.Language = lcid;
-            m_manager.ChangeRepositoryLanugage(lcid.ToString());
+            m_manager.ChangeRepositoryLanguage(lcid.ToString());
             BuildTabs(edits);
         }
 
@@ -193,7 +193,7 @@ namespace HTS62_Programming_Tool
                     return;
                 }
                 // Opening builds the file's model in the culture's language; the chosen one is put back.
-                manager.ChangeRepositoryLanugage(Language);
+                manager.ChangeRepositoryLanguage(Language);
                 m_manager = manager;
                 SelectCarephone(m_manager.Carephone.Version.CMI, true);
                 BuildTabs(null);
