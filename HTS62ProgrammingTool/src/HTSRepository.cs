@@ -120,10 +120,10 @@ namespace HTS62_Programming_Tool
                     }
                 }
             }
-            ReorderTabsAcordingToLmsWebAdmin();
+            ReorderTabsAccordingToLmsWebAdmin();
         }
 
-        private void ReorderTabsAcordingToLmsWebAdmin()
+        private void ReorderTabsAccordingToLmsWebAdmin()
         {
             Dictionary<int, string> reorderedTab = new Dictionary<int, string>();
             // Tab ids that the file does not define are skipped. Example: with 7 tabs, the new
