@@ -165,15 +165,15 @@ namespace HTS62_Programming_Tool
 
         public List<StepSubStepDefinition> GetStepsForTab(int tab)
         {
-            List<StepSubStepDefinition> Liste = new List<StepSubStepDefinition>();
+            List<StepSubStepDefinition> tabSteps = new List<StepSubStepDefinition>();
             foreach (StepSubStepDefinition step in m_steps)
             {
                 if (step.m_tabPos == tab)
-                    Liste.Add(step);
+                    tabSteps.Add(step);
             }
             // Sorts by m_pos ascending; rows with an equal m_pos are ordered by m_step descending.
-            Liste.Sort();
-            return Liste;
+            tabSteps.Sort();
+            return tabSteps;
         }
 
         public List<StepSubStepDefinition> GetSteps()
