@@ -282,8 +282,8 @@ namespace HTS62_Programming_Tool
                 {
                     XmlNode name = node.SelectSingleNode("name");
                     XmlNode val = node.SelectSingleNode("value");
-                    XmlNode tmp = doc.SelectSingleNode("parameter");
-                    XmlAttribute att = tmp.Attributes["type"];
+                    XmlNode parameter = doc.SelectSingleNode("parameter");
+                    XmlAttribute att = parameter.Attributes["type"];
                     if (att != null)
                     {
                         type = att.InnerText;
