@@ -62,16 +62,16 @@ namespace HTS62_Programming_Tool
                 // Example: Value "5" (bits 0 and 2) prints "1   3 " followed by padding for
                 // positions 4 to 10; each unset position takes two spaces so columns line up. Zero
                 // prints an empty string; a non-numeric value prints as it stands.
-                int iv = 0;
-                if (Int32.TryParse(this.Value, out iv))
+                int mask = 0;
+                if (Int32.TryParse(this.Value, out mask))
                 {
-                    if (iv != 0)
+                    if (mask != 0)
                     {
-                        long li = 1;
+                        long bit = 1;
                         for (int i = 1; i <= 10; i++)
                         {
-                            detailString += ((iv & li) == li) ? i + " " : "  ";
-                            li = li << 1;
+                            detailString += ((mask & bit) == bit) ? i + " " : "  ";
+                            bit = bit << 1;
                         }
                     }
                 }
