@@ -157,15 +157,15 @@ namespace HTS62_Programming_Tool
                 int subStep = this.Number % 10;
                 int step = this.Number / 10;
 
-                int subStep1 = stepPrint.Number % 10;
-                int step1 = stepPrint.Number / 10;
+                int otherSubStep = stepPrint.Number % 10;
+                int otherStep = stepPrint.Number / 10;
 
                 // Inside groups 1, 8, 9, 11 and 12, sub-step 0 sorts after its siblings; for
                 // example 81, 82, 80. Every other pair is ordered by plain Number.
-                if (step == step1)
+                if (step == otherStep)
                 {
                     /* Cas pour step = 10, 80, 90, 110, 120 => substep 0 doit toujours être en dernier */
-                    switch (step1)
+                    switch (otherStep)
                     {
                         case 1: /* step 10 */
                         case 8: /* step 80 */
@@ -173,11 +173,11 @@ namespace HTS62_Programming_Tool
                         case 11: /* step 110 */
                         case 12: /* step 120 */
                             {
-                                if (subStep == 0 && subStep1 != 0)
+                                if (subStep == 0 && otherSubStep != 0)
                                 {
                                     return 1;
                                 }
-                                else if (subStep1 == 0 && subStep != 0)
+                                else if (otherSubStep == 0 && subStep != 0)
                                 {
                                     return -1;
                                 }
