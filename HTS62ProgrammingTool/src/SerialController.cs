@@ -12,7 +12,7 @@ namespace HTS62_Programming_Tool
         public event COMPortChanged OnCOMPortChanged;
         private Mutex m_SerialMutex = new Mutex();
         private RS232Manager m_RS232Connection = new RS232Manager();
-        private bool m_status = true;
+        private bool m_notifyNextError = true;
         #endregion
 
         #region Property
@@ -25,7 +25,7 @@ namespace HTS62_Programming_Tool
                     m_SerialMutex.WaitOne();
                     m_RS232Connection.COMPort = value;
                     // Re-arms error notification so the first failure on the new port is reported.
-                    m_status = true;
+                    m_notifyNextError = true;
                     // Closing forces the next ExecuteCmd to reopen on the new port.
                     m_RS232Connection.Close();
                     if (OnCOMPortChanged != null)
@@ -80,7 +80,7 @@ namespace HTS62_Programming_Tool
                         m_RS232Connection.Open();
                     }
                     // A successful open re-arms error notification.
-                    m_status = true;
+                    m_notifyNextError = true;
                 }
                 catch (Exception error)
                 {
@@ -109,14 +109,14 @@ namespace HTS62_Programming_Tool
         private void NotifyError(Exception error)
         {
             // Suppresses repeats: only the first error after a reset is traced and raised.
-            if (m_status)
+            if (m_notifyNextError)
             {
                 Trace.Instance.Error(error);
                 if (RSErrorNotify != null)
                 {
                     RSErrorNotify(error);
                 }
-                m_status = false;
+                m_notifyNextError = false;
             }
         }
 
