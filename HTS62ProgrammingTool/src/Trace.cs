@@ -72,11 +72,11 @@ public sealed class Trace : ILogger
     /// Example: with "HTS62ProgrammingTool.log" the error log is "HTS62ProgrammingToolError.log" in
     /// the same folder.
     /// </summary>
-    public string GetLogFileName(Kind logger)
+    public string GetLogFileName(Kind kind)
     {
         string logFilePath = m_logFolder + @"\" + m_logFileName;
 
-        if (logger == Kind.Error)
+        if (kind == Kind.Error)
         {
             logFilePath = m_logFolder + @"\" + Path.GetFileNameWithoutExtension(logFilePath) + "Error" + ".log";
         }
@@ -135,9 +135,9 @@ public sealed class Trace : ILogger
     /// log and are copied to the normal log. Any failure is swallowed and goes only to the trace
     /// output.
     /// </summary>
-    private void Log(Kind logger, string message)
+    private void Log(Kind kind, string message)
     {
-        if ((!m_enabled) && (logger != Kind.Error))
+        if ((!m_enabled) && (kind != Kind.Error))
             return;
 
         try
@@ -150,7 +150,7 @@ public sealed class Trace : ILogger
                 System.Diagnostics.Trace.WriteLine(string.Format("{0} {1}", time, message));
 
                 // Let's try to write to a log file
-                CheckForArchive(logger);
+                CheckForArchive(kind);
 
                 // Create logs folder
                 try
@@ -163,13 +163,13 @@ public sealed class Trace : ILogger
 
                 // The file path is rebuilt on every call, so a change to LogFileName takes effect
                 // on the next line written.
-                using (StreamWriter fileStream = new StreamWriter(GetLogFileName(logger), true))
+                using (StreamWriter fileStream = new StreamWriter(GetLogFileName(kind), true))
                 {
-                    fileStream.WriteLine(string.Format("{0} {1} : {2}", time, logger, message));
+                    fileStream.WriteLine(string.Format("{0} {1} : {2}", time, kind, message));
                     fileStream.Close();
                 }
 
-                if (m_enabled && logger == Kind.Error)
+                if (m_enabled && kind == Kind.Error)
                 {
                     CheckForArchive(Kind.Info);
 
@@ -219,7 +219,7 @@ public sealed class Trace : ILogger
     /// call only starts the clock, so the first archive comes at least an hour after the first log
     /// line.
     /// </summary>
-    private void CheckForArchive(Kind logger)
+    private void CheckForArchive(Kind kind)
     {
         // Archive every hour
 
@@ -238,7 +238,7 @@ public sealed class Trace : ILogger
             if ((DateTime.Now - m_time).TotalHours >= 1)
             {
                 // Archive files to a new file with a date suffix
-                string currentFilename = GetLogFileName(logger);
+                string currentFilename = GetLogFileName(kind);
 
                 if (!File.Exists(currentFilename))
                     return;
