@@ -31,10 +31,10 @@ namespace HTS62_Programming_Tool
         private void Progress_Load(object sender, EventArgs e)
         {
             string reflashWarning = MainForm.GetTranslation("ReflashNotUnplugwWarning");
-            System.Drawing.Size s = System.Windows.Forms.TextRenderer.MeasureText(reflashWarning, textBoxWarn.Font);
+            System.Drawing.Size textSize = System.Windows.Forms.TextRenderer.MeasureText(reflashWarning, textBoxWarn.Font);
             textBoxWarn.Text = MainForm.GetTranslation("ReflashNotUnplugwWarning");
             // The warning takes one line height when the text fits the box width, otherwise two.
-            textBoxWarn.Height = s.Width < textBoxWarn.Width ? s.Height : 2 * s.Height;
+            textBoxWarn.Height = textSize.Width < textBoxWarn.Width ? textSize.Height : 2 * textSize.Height;
 
             textBoxWarn.BackColor = this.labelFile.BackColor;
             labelFile.Text = MainForm.GetTranslation("ReflashProgressFile");
