@@ -1,4 +1,3 @@
-using System.ComponentModel;
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
