@@ -89,10 +89,10 @@ namespace HTS62_Programming_Tool
 
             // Any leading run of A, B or C is dropped, so "A2.05", "B2.05" and "AB2.05" all map to
             // CMI 14.
-            string aux = version.TrimStart(new char[] { 'A', 'B', 'C' });
+            string versionNumber = version.TrimStart(new char[] { 'A', 'B', 'C' });
 
             // Matching is exact. An unlisted version such as "0.05" returns 0.
-            switch (aux)
+            switch (versionNumber)
             {
                 case "0.01":
                     return 9;
