@@ -63,10 +63,10 @@ namespace HTS62_Programming_Tool
                     FileInfo fileInfo = new FileInfo(filePath);
                     // Example: CMI14.dat becomes "14", which parses to CMI 14. Names that do not
                     // parse as 0–255 are ignored.
-                    string filename = fileInfo.Name.Replace(".dat", "").Replace("CMI", "");
+                    string cmiText = fileInfo.Name.Replace(".dat", "").Replace("CMI", "");
 
                     byte cmi;
-                    if (byte.TryParse(filename, out cmi))
+                    if (byte.TryParse(cmiText, out cmi))
                     {
                         HTSCarephone availableCarephone = new HTSCarephone(cmi);
                         if (File.Exists(availableCarephone.TabsDataFile))
