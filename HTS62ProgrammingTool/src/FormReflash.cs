@@ -59,8 +59,8 @@ namespace HTS62_Programming_Tool
         /// btnNext_Click is skipped.
         /// </summary>
         private HTSCarephone m_detectedHTS = null;
-        /// <param name="detectedHTSVersionInfo">Can be null</param>
-        public FormReflash(string portName, bool automaticBootLoaderActivation = true, HTSCarephone detectedHTSVersionInfo = null)
+        /// <param name="detectedHTS">Can be null</param>
+        public FormReflash(string portName, bool automaticBootLoaderActivation = true, HTSCarephone detectedHTS = null)
         {
             // Required for designer support
             InitializeComponent();
@@ -68,7 +68,7 @@ namespace HTS62_Programming_Tool
             // Initialize parameter
             m_COMPort = portName;
             m_automaticBootLoaderActivation = automaticBootLoaderActivation;
-            m_detectedHTS = detectedHTSVersionInfo;
+            m_detectedHTS = detectedHTS;
             
             m_imageSelectionControl = new ImageSelection(m_detectedHTS);
             m_progressControl = new Progress();
