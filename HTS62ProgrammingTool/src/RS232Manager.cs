@@ -73,7 +73,7 @@ namespace HTS62_Programming_Tool
         /// <summary>
         /// Event handler for the COM port
         /// </summary>
-        private void m_ComPort_DataReceived(object sender, SerialDataReceivedEventArgs e)
+        private void m_serialPort_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
             try
             {
@@ -137,7 +137,7 @@ namespace HTS62_Programming_Tool
                 m_serialPort.Handshake = Handshake.None;
                 m_serialPort.DtrEnable = true;
                 m_serialPort.ReadBufferSize = 512;
-                m_serialPort.DataReceived += new SerialDataReceivedEventHandler(m_ComPort_DataReceived);
+                m_serialPort.DataReceived += new SerialDataReceivedEventHandler(m_serialPort_DataReceived);
                 m_serialPort.Open();
                 SerialEvents.Start(m_serialPort);
             }
