@@ -37,8 +37,8 @@ namespace ProtocolUtilities.RB2000
         /// binary frame.
         /// </summary>
         private PARSESTATE m_eParseState;
-        private String m_bStep;
-        private Int32 m_bSubStep;
+        private String m_step;
+        private Int32 m_subStep;
         private String m_sParseTemp;
 
         /// <summary>
@@ -724,8 +724,8 @@ namespace ProtocolUtilities.RB2000
 
                     m_eParseState = PARSESTATE.ST_READ_STEP;
 
-                    m_bStep = "0";
-                    m_bSubStep = 0;
+                    m_step = "0";
+                    m_subStep = 0;
 
                     // Resets, then handles this same nibble as the first step digit.
                     ParseByte(bNibble,previous, hasStep40);
@@ -746,8 +746,8 @@ namespace ProtocolUtilities.RB2000
                     // Without step 40, a leading 4 alone forms step "4" with no second digit.
                     if (!hasStep40 && (bNibble == 4) && (m_sParseTemp == string.Empty))
                     {
-                        m_bStep = "4";
-                        m_bSubStep = 0;
+                        m_step = "4";
+                        m_subStep = 0;
                         m_sParseTemp = "";
                         m_eParseState = PARSESTATE.ST_READ_VALUE;
                     }
@@ -757,8 +757,8 @@ namespace ProtocolUtilities.RB2000
                     // 2) * existing range : 
                     if (!m_extendedStep && m_sParseTemp.Length == 2 || (m_extendedStep && m_sParseTemp.Length == 4))
                     {
-                        m_bStep = m_sParseTemp;
-                        m_bSubStep = 0;
+                        m_step = m_sParseTemp;
+                        m_subStep = 0;
                         m_sParseTemp = "";
                         m_eParseState = PARSESTATE.ST_READ_VALUE;
                     }
@@ -780,8 +780,8 @@ namespace ProtocolUtilities.RB2000
                             }
                             else
                             {
-                                m_bStep = "0";
-                                m_bSubStep = 0;
+                                m_step = "0";
+                                m_subStep = 0;
                                 m_sParseTemp = "";
                                 m_eParseState = PARSESTATE.ST_READ_STEP;
                             }
@@ -791,18 +791,18 @@ namespace ProtocolUtilities.RB2000
                             // 0C
 
                             // special case for RF/GPRS state
-                            Int32 step = int.Parse(m_bStep.Replace("A", ""));
-                            StepSubStepPair key = new StepSubStepPair(step, m_bSubStep);
+                            Int32 step = int.Parse(m_step.Replace("A", ""));
+                            StepSubStepPair key = new StepSubStepPair(step, m_subStep);
                             try
                             {
                                 if (m_forceTypeAsItIs)
                                 {
-                                    AddValue(step, m_bSubStep, (int)eParseType.PT_TEXT, m_sParseTemp);
+                                    AddValue(step, m_subStep, (int)eParseType.PT_TEXT, m_sParseTemp);
                                 }
                                 else if (this.m_Types.ContainsKey(key))
                                 {
                                     Int32 type = this.m_Types[key];
-                                    AddValue(step, m_bSubStep, type, m_sParseTemp);
+                                    AddValue(step, m_subStep, type, m_sParseTemp);
                                 }
                                 else
                                 {
@@ -812,7 +812,7 @@ namespace ProtocolUtilities.RB2000
                             catch (System.Exception)
                             {
                             }
-                            m_bSubStep++;
+                            m_subStep++;
                             m_sParseTemp = "";
                             break;
 
