@@ -587,7 +587,7 @@ namespace ProtocolUtilities.RB2000
         /// A CMI of zero is always accepted, and 1 to 8 are always rejected. Above 8, the CMI must
         /// not exceed the parser's level, and level 11 additionally rejects CMI 9 and 10.
         /// </summary>
-        private bool CheckCMICompatibility(byte cmi, byte m_compatibilityModeIdentifier)
+        private bool CheckCMICompatibility(byte cmi, byte compatibilityModeIdentifier)
         {
             // A pure ACK (0x85 0x00) is OK with any version of CMI (>=8)
             if (cmi == 0)
@@ -601,7 +601,7 @@ namespace ProtocolUtilities.RB2000
             else
             {
                 // Piunix doesn't support this
-                if (m_compatibilityModeIdentifier == 11)
+                if (compatibilityModeIdentifier == 11)
                 {
                     if (cmi == 9 || cmi == 10)
                     {
@@ -609,7 +609,7 @@ namespace ProtocolUtilities.RB2000
                     }
                 }
                 //Compatibility mode is newer or same compared to CMI, that's OK
-                if (cmi <= m_compatibilityModeIdentifier)
+                if (cmi <= compatibilityModeIdentifier)
                 {
                     return true;
                 }
