@@ -149,17 +149,17 @@ namespace ProtocolUtilities.RB2000
 
             // checksum
             // point 3.2
-            Byte iChecksum = 0;
+            Byte checksum = 0;
             Int32 i;
 
             // The checksum is the byte-wrapping sum of bytes 4 through count-3, and it must equal
             // the second-to-last byte. For example, 0x90 + 0x80 = 0x10.
             for (i = 4; i < byteArray.Count - 2; i++)
             {
-                iChecksum += (byte)byteArray[i];
+                checksum += (byte)byteArray[i];
             }
 
-            if (iChecksum != (byte)byteArray[byteArray.Count - 2])
+            if (checksum != (byte)byteArray[byteArray.Count - 2])
             {
                 bCheckValid = false;
                 return bCheckValid;
@@ -511,12 +511,12 @@ namespace ProtocolUtilities.RB2000
             {
                 // checksum
                 // point 3.2
-                Byte iChecksum = 0;
+                Byte checksum = 0;
                 for (Int32 i = 4; i < compressedByteArray.Count - 2; i++)
                 {
-                    iChecksum += compressedByteArray[i];
+                    checksum += compressedByteArray[i];
                 }
-                if (iChecksum != compressedByteArray[compressedByteArray.Count - 2])
+                if (checksum != compressedByteArray[compressedByteArray.Count - 2])
                 {
                     throw new IncorrectRB2000FormatException();
                 }
