@@ -156,10 +156,10 @@ namespace ProtocolUtilities.RB2000
             // the second-to-last byte. For example, 0x90 + 0x80 = 0x10.
             for (i = 4; i < byteArray.Count - 2; i++)
             {
-                checksum += (byte)byteArray[i];
+                checksum += byteArray[i];
             }
 
-            if (checksum != (byte)byteArray[byteArray.Count - 2])
+            if (checksum != byteArray[byteArray.Count - 2])
             {
                 bCheckValid = false;
                 return bCheckValid;
@@ -693,12 +693,12 @@ namespace ProtocolUtilities.RB2000
 
             for (Int32 i = offset; i < finalOffset; i++)
             {
-                Byte value = (Byte)byteArray[i];
+                Byte value = byteArray[i];
 
                 Int32 previousValue = -1;
                 if (i > 0)
                 {
-                    previousValue = (Byte)byteArray[i - 1];
+                    previousValue = byteArray[i - 1];
                 }
 
                 // ignore last nibble
