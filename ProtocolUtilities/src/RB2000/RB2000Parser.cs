@@ -309,10 +309,10 @@ namespace ProtocolUtilities.RB2000
                     if (value!=string.Empty)
                     {
                         UInt64 iRelays = 0;
-                        for (Byte bNibble = 0; bNibble < value.Length; bNibble++)
+                        for (Byte digitIndex = 0; digitIndex < value.Length; digitIndex++)
                         {
-                            char cNibble = value[bNibble];
-                            switch (cNibble)
+                            char relayDigit = value[digitIndex];
+                            switch (relayDigit)
                             {
                                 case '1':
                                     iRelays |= 1;
