@@ -885,28 +885,28 @@ namespace ProtocolUtilities.RB2000
                        
                          */
                         string token = str;
-                        string s = "";
+                        string stepDigits = "";
                         if (str.StartsWith("A"))
                         {
-                            s = str.Substring(1, 3);
+                            stepDigits = str.Substring(1, 3);
                             token = token.Substring(4);
                         }
                         else
                         {
-                            s = str.Substring(0, 2);
+                            stepDigits = str.Substring(0, 2);
                             token = token.Substring(2);
                         }
 
-                        int step = int.Parse(s);
+                        int step = int.Parse(stepDigits);
 
                         String[] cAr1 = token.Split(new Char[] { 'C' }, StringSplitOptions.RemoveEmptyEntries);
                         // substep ar defined only when step in A byte
-                        Int32 p = 0;
+                        Int32 subStep = 0;
 
-                        foreach (string str1 in cAr1)
+                        foreach (string value in cAr1)
                         {
                             //  create a StepSubStepPair from step and substep
-                            StepSubStepPair key = new StepSubStepPair(step, p);
+                            StepSubStepPair key = new StepSubStepPair(step, subStep);
 
                             Int32 type = (int)eParseType.PT_TEXT;
                             if (!m_forceTypeAsItIs)
@@ -916,9 +916,9 @@ namespace ProtocolUtilities.RB2000
                                 type = this.m_Types[key];
                             }
 
-                            AddValue(step, p, type, str1);
+                            AddValue(step, subStep, type, value);
 
-                            p++;
+                            subStep++;
                         }
                     }
                 }
