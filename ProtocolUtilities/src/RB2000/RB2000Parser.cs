@@ -254,13 +254,11 @@ namespace ProtocolUtilities.RB2000
             // hex 3-digit step
             if (address.Contains("0xA") || address.Contains("0xa"))
             {
-                string hex = address.Substring(3, 3);
-                return System.Int32.Parse(hex);
+                return System.Int32.Parse(address.Substring(3, 3));
             }
 
             // hex 2-digit step
-            string hex2 = address.Substring(2, 2);
-            return System.Int32.Parse(hex2);
+            return System.Int32.Parse(address.Substring(2, 2));
         }
 
         protected static int ParseSubStepNumber(string address)
@@ -300,8 +298,7 @@ namespace ProtocolUtilities.RB2000
                     formatedValue = value;
                     break;
                 case (Int32)eParseType.PT_FORMAT_02:
-                    Int32 i = Int32.Parse(value);
-                    formatedValue = i.ToString();
+                    formatedValue = Int32.Parse(value).ToString();
                     break;
                 case (Int32)eParseType.PT_RELAY:
                     // Each digit 1 to 9 sets bit 0 to 8, and '0' sets bit 9. For example, "13"
@@ -376,8 +373,7 @@ namespace ProtocolUtilities.RB2000
                         if (value.Length > 2)
                         {
                             StepSubStepPair key = new StepSubStepPair(step, 1);
-                            Int32 type2 = m_Types[key];
-                            AddValue(step, 1, type2, value.Substring(2, value.Length-2));
+                            AddValue(step, 1, m_Types[key], value.Substring(2, value.Length-2));
                         }
                     }
                     else
@@ -417,8 +413,7 @@ namespace ProtocolUtilities.RB2000
                         string sSubString = value.Substring(k, 3);
                         try
                         {
-                            char cIter = (char)int.Parse(sSubString);
-                            formatedValue += cIter;
+                            formatedValue += (char)int.Parse(sSubString);
                         }
                         catch
                         { }
