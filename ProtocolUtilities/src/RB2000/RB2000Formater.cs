@@ -19,7 +19,7 @@ namespace ProtocolUtilities.RB2000
         /// lookups in CreateXMLData rely on.
         /// </summary>
         private SortedList<StepSubStepPair, string> m_Values = new SortedList<StepSubStepPair, string>(new StepSubStepPairComparer<StepSubStepPair>());
-        private bool m_forSDCardOuputOfHTS62_2AndAbove;
+        private bool m_forSDCardOutputOfHTS62_2AndAbove;
         private byte m_compatibilityModeIdentifier;
         private bool m_allowRFPendantsDeletion;
 
@@ -31,7 +31,7 @@ namespace ProtocolUtilities.RB2000
         {
             m_xmlBased = xmlBased;
             m_compatibilityModeIdentifier = 0;
-            m_forSDCardOuputOfHTS62_2AndAbove = false;
+            m_forSDCardOutputOfHTS62_2AndAbove = false;
         }
 
         /// <summary>
@@ -47,7 +47,7 @@ namespace ProtocolUtilities.RB2000
         public RB2000Formater(byte compatibilityModeIdentifier)
         {
             m_xmlBased = false;
-            m_forSDCardOuputOfHTS62_2AndAbove = true;
+            m_forSDCardOutputOfHTS62_2AndAbove = true;
             m_compatibilityModeIdentifier = compatibilityModeIdentifier;
         }
 
@@ -210,7 +210,7 @@ namespace ProtocolUtilities.RB2000
 
             // The compatibility record is sent once, ahead of every data packet, and only in SD
             // card mode with a nonzero identifier.
-            if (this.m_forSDCardOuputOfHTS62_2AndAbove == true && this.m_compatibilityModeIdentifier > 0)
+            if (this.m_forSDCardOutputOfHTS62_2AndAbove == true && this.m_compatibilityModeIdentifier > 0)
             {
                 // add CMI. it is only sent before first packet
                 List<byte> cmiPacket = CreateRB2000CMIRecord(this.m_compatibilityModeIdentifier);
@@ -240,7 +240,7 @@ namespace ProtocolUtilities.RB2000
             // length 11.
             packet.Insert(0, (byte)(count + 1));
 
-            if (this.m_forSDCardOuputOfHTS62_2AndAbove)
+            if (this.m_forSDCardOutputOfHTS62_2AndAbove)
             {
                 if (lastPacket)
                 {
