@@ -419,7 +419,7 @@ namespace ProtocolUtilities.RB2000
         {
             StringBuilder sb = new StringBuilder();
 
-            int numOf42 = 0;
+            int numOfEmptiedSteps = 0;
             bool needFT0 = false;
             bool ft0sent = false;
             int previousStep = -1;
@@ -511,7 +511,7 @@ namespace ProtocolUtilities.RB2000
                         if (subStep == 0 && value == "")
                         {
                             previousStep = step;
-                            numOf42++;
+                            numOfEmptiedSteps++;
                         } // count how many emptied steps 10-19 are stored
                     }
 
