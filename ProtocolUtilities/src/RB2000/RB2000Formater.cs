@@ -72,15 +72,15 @@ namespace ProtocolUtilities.RB2000
         /// <param name="value"></param>
         public void Add(int step, int subStep, string value)
         {
-            StepSubStepPair ser = new StepSubStepPair(step, subStep);
+            StepSubStepPair key = new StepSubStepPair(step, subStep);
 
-            if (m_Values.ContainsKey(ser))
+            if (m_Values.ContainsKey(key))
             {
-                m_Values[ser] = value;
+                m_Values[key] = value;
             }
             else
             {
-                m_Values.Add(ser, value);
+                m_Values.Add(key, value);
             }
         }
 
@@ -92,15 +92,15 @@ namespace ProtocolUtilities.RB2000
         /// <param name="type"></param>
         public void DefineType(int step, int subStep, int type)
         {
-            StepSubStepPair ss = new StepSubStepPair(step, subStep);
+            StepSubStepPair key = new StepSubStepPair(step, subStep);
 
-            if (m_Types.ContainsKey(ss))
+            if (m_Types.ContainsKey(key))
             {
-                m_Types[ss] = type;
+                m_Types[key] = type;
             }
             else
             {
-                m_Types.Add(ss, type);
+                m_Types.Add(key, type);
             }
         }
 
