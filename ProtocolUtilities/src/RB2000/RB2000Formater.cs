@@ -738,9 +738,9 @@ namespace ProtocolUtilities.RB2000
                             string tempAddress = tempNode.NextSibling.Attributes["addr"].Value;
                             string tempValue = tempNode.NextSibling.InnerText;
 
-                            string tempSubStep2 = "";
+                            string tempSubStep = "";
 
-                            ExtractStepSubStep(tempAddress, ref tempStep, ref tempSubStep2);
+                            ExtractStepSubStep(tempAddress, ref tempStep, ref tempSubStep);
 
                             if (tempStep == step)
                             {
