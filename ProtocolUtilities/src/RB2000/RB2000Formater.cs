@@ -460,7 +460,7 @@ namespace ProtocolUtilities.RB2000
                     // are kept; otherwise entries with no defined type are skipped.
                     if (m_forceTypeAsItIs)
                     {
-                        type = 3;
+                        type = (int)eParseType.PT_TEXT;
                     }
                     else
                     {
@@ -472,14 +472,14 @@ namespace ProtocolUtilities.RB2000
                     }
 
                     // check, if we should add FT=0 HTS01_02
-                    if (step == 4 && subStep == 0 && type == 11 && value != "99")
+                    if (step == 4 && subStep == 0 && type == (int)eParseType.PT_FORMAT_08 && value != "99")
                     {
                         needFT0 = true;
                     }
 
                     // check if FT=99 has been given in s4 or s40
-                    if ((step == 4 && subStep == 0 && type == 11 && value == "99")
-                        || (step == 40 && subStep == 0 && type == 11 && value == "99"))
+                    if ((step == 4 && subStep == 0 && type == (int)eParseType.PT_FORMAT_08 && value == "99")
+                        || (step == 40 && subStep == 0 && type == (int)eParseType.PT_FORMAT_08 && value == "99"))
                     {
                         ft0sent = true;
                     }
@@ -531,8 +531,8 @@ namespace ProtocolUtilities.RB2000
                     // For steps 80 to 89 and 150 to 159, value 7 is sent as "7A" plus the
                     // formatted sub step 1 value, and sub step 1 itself is then never sent
                     // separately.
-                    if ((step >= 80 && step <= 89 && subStep == 0 && type == 12 && value == "7")
-                        || (step >= 150 && step <= 159 && subStep == 0 && type == 12 && value == "7")) // if step has value 7 the value of its sub step 1 is sent with it
+                    if ((step >= 80 && step <= 89 && subStep == 0 && type == (int)eParseType.PT_IP_ADDRESS && value == "7")
+                        || (step >= 150 && step <= 159 && subStep == 0 && type == (int)eParseType.PT_IP_ADDRESS && value == "7")) // if step has value 7 the value of its sub step 1 is sent with it
                     {
                         if (nextStep == step && nextSubStep == 1)
                         {
@@ -552,8 +552,8 @@ namespace ProtocolUtilities.RB2000
                     // 14) of steps 90 to 99 and 130 to 139 are dropped.
                     if (!m_allowRFPendantsDeletion)
                     {
-                        if ((step >= 90 && step <= 99 && (type == 6 || type == 14) && value == "")
-                           || (step >= 130 && step <= 139 && (type == 6 || type == 14) && value == "")) // if RF pendant will be deleted from the device, remove key functions from request
+                        if ((step >= 90 && step <= 99 && (type == (int)eParseType.PT_ANALOG || type == (int)eParseType.PT_ANALOG_EX) && value == "")
+                           || (step >= 130 && step <= 139 && (type == (int)eParseType.PT_ANALOG || type == (int)eParseType.PT_ANALOG_EX) && value == "")) // if RF pendant will be deleted from the device, remove key functions from request
                         {
                             continue;
                         }
