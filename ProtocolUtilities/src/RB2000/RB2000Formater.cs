@@ -199,9 +199,7 @@ namespace ProtocolUtilities.RB2000
             packets.Add(curPacket);
 
             // Packets are made, now lets finalize format
-            List<string> retVal = FinalizeOutputFormat(packets);
-
-            return retVal.ToArray();
+            return FinalizeOutputFormat(packets).ToArray();
         }
 
         private List<string> FinalizeOutputFormat(List<List<byte>> packets)
