@@ -210,7 +210,7 @@ namespace ProtocolUtilities.RB2000
                     ret = LMSCore.E_SYSTEM_EVENT_CODE.CODE_102_FRONTENDEVENT_UNMANNED_TIMEOUT;
                     break;
                 case 0x76: // 118 Ward missing at time time off activation
-                    ret = LMSCore.E_SYSTEM_EVENT_CODE.CODE_1200_FRONTEND_EVENTS_WARD_MISSING;;
+                    ret = LMSCore.E_SYSTEM_EVENT_CODE.CODE_1200_FRONTEND_EVENTS_WARD_MISSING;
                     break;
                 case 0x78: // 120 Date & Time Updated SL
                     {

@@ -616,7 +616,7 @@ namespace ProtocolUtilities.RB2000
                     default:
                         // Hex letters map to 10 to 15 and digits to 0 to 9, one nibble per
                         // character.
-                        byteArray.Add((byte)(c - '0')); ;
+                        byteArray.Add((byte)(c - '0'));
                         break;
                 }
             }
