@@ -10,23 +10,23 @@ namespace ProtocolUtilities.RB2000
         /// Overload for callers that only need the event code; the speak-listen flag is computed
         /// and dropped.
         /// </summary>
-        public static LMSCore.E_SYSTEM_EVENT_CODE ConvertToSEC(byte eType, byte address, byte additional)
+        public static LMSCore.E_SYSTEM_EVENT_CODE ConvertToSEC(byte alarmType, byte address, byte additional)
         {
             bool withSL = false;
-            return ConvertToSEC(eType, address, additional, out withSL);
+            return ConvertToSEC(alarmType, address, additional, out withSL);
         }
 
         /// <summary>
         /// Unknown alarm types fall through to CODE_100_AGSOS_ROUTINE with withSL true.
         /// </summary>
-        public static LMSCore.E_SYSTEM_EVENT_CODE ConvertToSEC(byte eType, byte address, byte additional, out bool withSL)
+        public static LMSCore.E_SYSTEM_EVENT_CODE ConvertToSEC(byte alarmType, byte address, byte additional, out bool withSL)
         {
             LMSCore.E_SYSTEM_EVENT_CODE ret = LMSCore.E_SYSTEM_EVENT_CODE.CODE_100_AGSOS_ROUTINE;
 
             // Speak-listen is on unless a case below turns it off.
             withSL = true;
 
-            switch (eType)
+            switch (alarmType)
             {
                 case 0x32: // 50 Key Press Alarm
                     ret = LMSCore.E_SYSTEM_EVENT_CODE.CODE_900_AGSOS_ROUTINE;
