@@ -101,7 +101,7 @@ namespace ProtocolUtilities.RB2000
                         case 2:
                             //Alcohol level
                             //Protocol number 0x4C
-                            ret = (LMSCore.E_SYSTEM_EVENT_CODE)(280 + (additional & 0x0F));
+                            ret = (LMSCore.E_SYSTEM_EVENT_CODE)((int)LMSCore.E_SYSTEM_EVENT_CODE.CODE_280_HBT_ADDITIONALEVENTS + (additional & 0x0F));
                             break;
                         case 3:
                             //Breath count
