@@ -21,7 +21,7 @@ namespace ProtocolUtilities.Twig
         /// Keeps the value 100 when a recognised prefix sets no event code, such as the CIN/CND
         /// branch.
         /// </summary>
-        private E_SYSTEM_EVENT_CODE m_eventCode = (E_SYSTEM_EVENT_CODE)100;
+        private E_SYSTEM_EVENT_CODE m_eventCode = E_SYSTEM_EVENT_CODE.CODE_100_AGSOS_ROUTINE;
         private bool m_isWithSpeakListen = true;
         private string m_locationInformation = string.Empty;
         private string m_batteryLevel = string.Empty;
@@ -54,7 +54,7 @@ namespace ProtocolUtilities.Twig
             {
                 // * 1.1.1: "EMG_[Numéro de série][FirmwareVersion]_[%charge batterie]_[force réseau]_[Localisation]"
                 m_isWithSpeakListen = true;
-                m_eventCode = (E_SYSTEM_EVENT_CODE)1001;
+                m_eventCode = E_SYSTEM_EVENT_CODE.CODE_1001_CONTACT_FWCC_VM;
                 m_smsBehaviorType = E_SMS_BEHAVIOR_TYPE.STANDALONE_EVENT;
                 // Only the EMG branch sets a reply text. The other branches leave GetSMSResponse
                 // empty.
@@ -68,7 +68,7 @@ namespace ProtocolUtilities.Twig
                 {
                     // * 1.1.2. Alarme: 220% sur 1mn: "ASS_[Numéro de série][FirmwareVersion]_[%charge batteries]_[force réseau]_[Localisation]"
                     m_isWithSpeakListen = true;
-                    m_eventCode = (E_SYSTEM_EVENT_CODE)1005;
+                    m_eventCode = E_SYSTEM_EVENT_CODE.CODE_1005_FRONTEND_VIOLENT_MONITORING;
                     m_smsBehaviorType = E_SMS_BEHAVIOR_TYPE.STANDALONE_EVENT;
                     m_batteryLevel = smsProtocolFields[3].Trim('%').TrimStart('0').PadLeft(1, '0');
                     ExtractGPSDataFromSMS(smsProtocolFields);
@@ -78,7 +78,7 @@ namespace ProtocolUtilities.Twig
                         {
                             // * 1.3. Localisation: "!LOC_[Numéro de série][FirmwareVersion]_[%charge batteries]_[force réseau]_[Location]"
                             m_isWithSpeakListen = false;
-                            m_eventCode = (E_SYSTEM_EVENT_CODE)1269;
+                            m_eventCode = E_SYSTEM_EVENT_CODE.CODE_1269_TP_POSITION_REQUESTED;
                             m_smsBehaviorType = E_SMS_BEHAVIOR_TYPE.GPS_COORDINATES_ONLY;
                             m_batteryLevel = smsProtocolFields[3].Trim('%').TrimStart('0').PadLeft(1, '0');
                             ExtractGPSDataFromSMS(smsProtocolFields);
