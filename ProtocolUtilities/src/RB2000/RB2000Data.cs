@@ -53,8 +53,8 @@ namespace ProtocolUtilities.RB2000
                 case 2: // Authorised SMS number
                     // use only digits, 'b', 'd' and character '#'
                     {
-                        int lenght = toSend.Length;
-                        for (int loop = 0; loop < lenght; loop++)
+                        int length = toSend.Length;
+                        for (int loop = 0; loop < length; loop++)
                         {
                             switch (toSend[loop])
                             {
