@@ -149,10 +149,10 @@ namespace ProtocolUtilities.RB2000
                             toSend = Tools.StringMaxSize(toSend, 8);
                             // Throws if the value is not an integer. Only leading whitespace is
                             // allowed.
-                            Int32 tmpAlive = Int32.Parse(toSend, System.Globalization.NumberStyles.AllowLeadingWhite);
+                            Int32 triggers = Int32.Parse(toSend, System.Globalization.NumberStyles.AllowLeadingWhite);
 
                             localAllow = toSend;
-                            if (tmpAlive != 0)
+                            if (triggers != 0)
                             {
                                 // A non-zero value is padded to 8 digits if it is longer than 5,
                                 // otherwise to 5, e.g. "123" becomes "00123".
@@ -249,10 +249,10 @@ namespace ProtocolUtilities.RB2000
                         toSend = Tools.StringMaxSize(toSend, 5);
                         // Throws if the value is not an integer. Int16 also throws for values
                         // above 32767.
-                        Int16 tmpAlive = Int16.Parse(toSend, System.Globalization.NumberStyles.AllowLeadingWhite);
+                        Int16 volume = Int16.Parse(toSend, System.Globalization.NumberStyles.AllowLeadingWhite);
 
                         localAllow = toSend;
-                        if (tmpAlive != 0)
+                        if (volume != 0)
                         {
                             localAllow = localAllow.PadLeft(5, '0');
                         }
@@ -261,12 +261,12 @@ namespace ProtocolUtilities.RB2000
                     break;
                 case 15: // Monitoring and Voice audiozone, 8bits = 0xFF, 1=on, 0=off
                     toSend = Tools.StringMaxSize(toSend, 6);
-                    Int32 tmpHex = 0;
-                    if (int.TryParse(toSend, out tmpHex))
+                    Int32 audioZones = 0;
+                    if (int.TryParse(toSend, out audioZones))
                     {
                         // A decimal value padded to 6 digits. Text that can't be parsed is sent
                         // empty.
-                        localAllow = tmpHex.ToString("000000");
+                        localAllow = audioZones.ToString("000000");
                     }
                     else
                     {
@@ -275,10 +275,10 @@ namespace ProtocolUtilities.RB2000
                     break;
                 case 16: // Activity House codes
                     toSend = Tools.StringMaxSize(toSend, 12);
-                    Int64 bHC = 0;
-                    Int64.TryParse(toSend, out bHC);
+                    Int64 houseCodes = 0;
+                    Int64.TryParse(toSend, out houseCodes);
                     // Always 12 digits, e.g. 42 gives "000000000042".
-                    localAllow = bHC.ToString("000000000000");
+                    localAllow = houseCodes.ToString("000000000000");
                     break;
                 case 17: // ILP 3.6.8.22, delay in second [0..599]
                     toSend = Tools.StringMaxSize(toSend, 3);
