@@ -536,8 +536,8 @@ namespace ProtocolUtilities.RB2000
         /// </summary>
         public static bool IsValid(string value, int type)
         {
-            RB2000Data dataToFormat = new RB2000Data(value, type);
-            return dataToFormat.IsValid();
+            RB2000Data dataToValidate = new RB2000Data(value, type);
+            return dataToValidate.IsValid();
         }
 
         /// <summary>
