@@ -261,34 +261,34 @@ namespace ProtocolUtilities.EvbeNor
         /// b) GPS data from a devince with a valid fix, the provided GPS coordinates should be a valid fix
         /// </summary>
         /// <param name="gMapsURL"></param>
-        /// <param name="smsGspDateTime"></param>
+        /// <param name="smsGpsDateTime"></param>
         /// <returns></returns>
-        private static GPSData GetGPSDataFromEvbeNorSMS(string gMapsURL, string smsGspDateTime, DateTime smsDateTime)
+        private static GPSData GetGPSDataFromEvbeNorSMS(string gMapsURL, string smsGpsDateTime, DateTime smsDateTime)
         {
-            DateTime gspDateTime = smsDateTime;
+            DateTime gpsDateTime = smsDateTime;
             try
             {
                 // Expects 14 digits, e.g. "20140827124900"; the value is taken as UTC and turned
                 // into the server's local time.
-                gspDateTime = DateTime.ParseExact(smsGspDateTime.Trim(), "yyyyMMddHHmmss", CultureInfo.InvariantCulture);
-                gspDateTime = DateTime.SpecifyKind(gspDateTime, DateTimeKind.Utc);
-                gspDateTime = gspDateTime.ToLocalTime();
+                gpsDateTime = DateTime.ParseExact(smsGpsDateTime.Trim(), "yyyyMMddHHmmss", CultureInfo.InvariantCulture);
+                gpsDateTime = DateTime.SpecifyKind(gpsDateTime, DateTimeKind.Utc);
+                gpsDateTime = gpsDateTime.ToLocalTime();
             }
             catch (Exception)
             {
                 // no exception here, keep the SMS time if the new one can't be parsed due to errors
             }
 
-            return GetGPSDataFromEvbeNorSMS(gMapsURL, gspDateTime);
+            return GetGPSDataFromEvbeNorSMS(gMapsURL, gpsDateTime);
         }
 
 
-        private static GPSData GetGPSDataFromEvbeNorSMS(string gMapsURL, DateTime gspDateTime)
+        private static GPSData GetGPSDataFromEvbeNorSMS(string gMapsURL, DateTime gpsDateTime)
         {
             // Latitude and longitude stay unset when the link matches none of the known hosts or
             // its text cannot be cut apart; the time is set either way.
             GPSData gpsData = new GPSData();
-            gpsData.Time = gspDateTime;
+            gpsData.Time = gpsDateTime;
 
             try
             {
