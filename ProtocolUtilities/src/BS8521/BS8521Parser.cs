@@ -48,12 +48,10 @@ namespace ProtocolUtilities.BS8521
             switch (type)
             {
                 case 3:  // int 
-                    short val = Int16.Parse(value);
-                    newValue = val.ToString();
+                    newValue = Int16.Parse(value).ToString();
                     break;
                 case 6:  // latlon 
-                    int val2 = Int16.Parse(value);
-                    newValue = val2.ToString();
+                    newValue = Int16.Parse(value).ToString();
                     break;
                 default:
                     newValue = value;
@@ -126,8 +124,7 @@ namespace ProtocolUtilities.BS8521
         /// </summary>
         protected static int ParseStepNumber(string address)
         {
-            string str = address[address.Length - 2].ToString() + address[address.Length - 1].ToString();
-            return Int32.Parse(str);
+            return Int32.Parse(address[address.Length - 2].ToString() + address[address.Length - 1].ToString());
         }
 
         /// <summary>
