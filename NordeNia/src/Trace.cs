@@ -50,11 +50,11 @@ public sealed class Trace : ILogger
     /// <summary>
     /// Error entries go to a separate file, so "Application.log" gives "ApplicationError.log".
     /// </summary>
-    public string GetLogFileName(Kind logger)
+    public string GetLogFileName(Kind kind)
     {
         string fileName = m_logFolder + @"\" + m_logFileName;
 
-        if (logger == Kind.Error)
+        if (kind == Kind.Error)
         {
             fileName = m_logFolder + @"\" + System.IO.Path.GetFileNameWithoutExtension(fileName) + "Error.log";
         }
@@ -96,10 +96,10 @@ public sealed class Trace : ILogger
         Log(Kind.Warn, string.Format(format, args));
     }
 
-    private void Log(Kind logger, string message)
+    private void Log(Kind kind, string message)
     {
         // Errors are written even when logging is disabled.
-        if (!m_enabled && logger != Kind.Error)
+        if (!m_enabled && kind != Kind.Error)
         {
             return;
         }
@@ -112,22 +112,22 @@ public sealed class Trace : ILogger
 
                 System.Diagnostics.Trace.WriteLine(string.Format("{0} {1}", date, message));
                 // Rotates before the write, so the entry lands in the new file.
-                CheckForArchive(logger);
+                CheckForArchive(kind);
                 try
                 {
                     Directory.CreateDirectory(m_logFolder);
                 }
                 catch { }
 
-                using (StreamWriter sw = new StreamWriter(GetLogFileName(logger), true))
+                using (StreamWriter sw = new StreamWriter(GetLogFileName(kind), true))
                 {
-                    sw.WriteLine(string.Format("{0} {1} : {2}", date, logger, message));
+                    sw.WriteLine(string.Format("{0} {1} : {2}", date, kind, message));
                     sw.Close();
                 }
 
                 // When enabled, errors are also copied into the Info file, so that file keeps the
                 // whole sequence.
-                if (m_enabled && logger == Kind.Error)
+                if (m_enabled && kind == Kind.Error)
                 {
                     CheckForArchive(Kind.Info);
 
@@ -165,7 +165,7 @@ public sealed class Trace : ILogger
     /// <summary>
     /// The first call only starts the clock, so no rotation happens before an hour has passed.
     /// </summary>
-    private void CheckForArchive(Kind logger)
+    private void CheckForArchive(Kind kind)
     {
         try
         {
@@ -177,7 +177,7 @@ public sealed class Trace : ILogger
 
             if ((DateTime.UtcNow - m_time).TotalHours >= 1)
             {
-                string logfile = GetLogFileName(logger);
+                string logfile = GetLogFileName(kind);
                 if (!File.Exists(logfile))
                 {
                     return;
